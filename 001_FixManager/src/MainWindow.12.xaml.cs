@@ -11,20 +11,13 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
-using FileAndFolderOps;
 using FixManager.Helpers;
 using FixManager.Model;
 using IniParser;
 using IniParser.Model;
 using MySql.Data.MySqlClient;
-using SteamKit2;
-using FixManager.ExceptionHandling;
-using WindowsDisplayAPI;
 using Google.Apis.Blogger.v3;
-using Google.Apis.Util.Store;
-using Google.Apis.Services;
 using System.Text.RegularExpressions;
-using HtmlToXamlConverter;
 using Newtonsoft.Json;
 using SteamStoreQuery;
 using System.Resources;
@@ -714,29 +707,29 @@ namespace FixManager
         public void TranslateTrayIconTexts()
         {
             if (trayIcon != null) {
-                this.trayIcon.ContextMenu.MenuItems["Show"].Text = (string)this.TryFindResource("Show");
+                this.trayIcon.ContextMenuStrip.Items["Show"].Text = (string)this.TryFindResource("Show");
 
                 if (ProgramSettings.Stereo3dState.StereoEnabled)
                 {
-                    this.trayIcon.ContextMenu.MenuItems["3D"].Text = (string)this.TryFindResource("Disable3D");
+                    this.trayIcon.ContextMenuStrip.Items["3D"].Text = (string)this.TryFindResource("Disable3D");
                 }
                 else
                 {
-                    this.trayIcon.ContextMenu.MenuItems["3D"].Text = (string)this.TryFindResource("Enable3D");
+                    this.trayIcon.ContextMenuStrip.Items["3D"].Text = (string)this.TryFindResource("Enable3D");
                 }
 
                 if (ProgramSettings.Stereo3dState.GlobalDriverHackEnabled)
                 {
-                    this.trayIcon.ContextMenu.MenuItems["DriverMod"].Text = (string)this.TryFindResource("DisableDriverMod");
+                    this.trayIcon.ContextMenuStrip.Items["DriverMod"].Text = (string)this.TryFindResource("DisableDriverMod");
                 }
                 else
                 {
-                    this.trayIcon.ContextMenu.MenuItems["DriverMod"].Text = (string)this.TryFindResource("EnableDriverMod");
+                    this.trayIcon.ContextMenuStrip.Items["DriverMod"].Text = (string)this.TryFindResource("EnableDriverMod");
                 }
 
 
 
-                this.trayIcon.ContextMenu.MenuItems["Close"].Text = (string)this.TryFindResource("Close");
+                this.trayIcon.ContextMenuStrip.Items["Close"].Text = (string)this.TryFindResource("Close");
             }
         }
 

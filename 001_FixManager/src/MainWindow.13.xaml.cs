@@ -14,25 +14,16 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using FixManager.Cache;
 using FixManager.Helpers;
-using FixManager.InstallFix;
 using FixManager.Model;
-using FixManager.OBS;
-using FixManager.StartGame;
 using FixManager.Update;
-using FixManager.Wrapper.Nvidia;
 using IniParser;
 using IniParser.Model;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NvAPIWrapper.DRS;
-using NvAPIWrapper.GPU;
-using FixManager.Interfaces;
-using FixManager.Update.Releases;
 using FixManager.Wrapper.Cmu;
-using NvAPIWrapper.DRS.SystemSettings;
 using Action = System.Action;
 using Application = System.Windows.Application;
 using CheckBox = System.Windows.Controls.CheckBox;
@@ -42,7 +33,6 @@ using DataObject = System.Windows.DataObject;
 using Key = System.Windows.Input.Key;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using KeyConverter = FixManager.Wrapper.Cmu.KeyConverter;
-using KeyConvert = FixManager.Wrapper.Cmu.KeyConvert;
 using KeyHelper = FixManager.Helpers.KeyHelper;
 using MessageBoxOptions = System.Windows.MessageBoxOptions;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
@@ -866,7 +856,7 @@ namespace FixManager
 
         private void CheckBox_ApplyDriverHackVia3dmigoto_Click(object sender, RoutedEventArgs e)
         {
-            trayIcon.ContextMenu.MenuItems["DriverMod"].Visible = checkBox_ShowGlobalDriverHackToggle.IsChecked.Value;
+            trayIcon.ContextMenuStrip.Items["DriverMod"].Visible = checkBox_ShowGlobalDriverHackToggle.IsChecked.Value;
         }
 
         private void checkBox_UseHwAcceleration_Click(object sender, RoutedEventArgs e)

@@ -26,14 +26,8 @@ using FixManager.Update;
 
 namespace FixManager
 {
-   public partial class MainWindow : Window, IComponentConnector
+   public partial class MainWindow : Window
    {
-      public enum GamesDBIcon
-      {
-         SmallIcon = 0,
-         LargeIcon = 1
-      }
-
       private enum LaunchType
       {
          DX9 = 0,

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Linq;
 using FixManager.Helpers;
-using WindowsDisplayAPI;
 using FixManager.Properties;
 
 namespace FixManager

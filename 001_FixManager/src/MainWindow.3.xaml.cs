@@ -18,7 +18,6 @@ namespace FixManager
     using System.Security.Cryptography;
     using System.Windows.Controls.Primitives;
     using System.Data.SqlClient;
-    using System.Management.Instrumentation;
     using MySql.Data.MySqlClient;
 
     using FixManager.Model;
@@ -461,7 +460,7 @@ namespace FixManager
                     }
 
                     FileArchitecture appFileArchitecture = visionHelper.getFileArchitecture(game.GameLauncherPath);
-                    if ((appFileArchitecture == FileArchitecture.x32 || appFileArchitecture == FileArchitecture.x64) && game.RenderApi != RenderApi.Detect) //usual wrapper install
+                    if ((appFileArchitecture == FileArchitecture.x32 || appFileArchitecture == FileArchitecture.x64) && game.RenderApi != RenderApi.Unknown) //usual wrapper install
                     {
                         string fixWrapper = visionHelper.getCorrectWrapperName(game.RenderApi, appFileArchitecture);
                         visionHelper.installFix(game, fixWrapper);

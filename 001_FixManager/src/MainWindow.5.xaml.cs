@@ -1,7 +1,6 @@
 using FixManager.Helpers;
 using FixManager.Model;
 using FixManager.Update;
-using HtmlToXamlConverter;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -399,8 +398,8 @@ namespace FixManager
             catch (Exception ex)
             {
                 VisionHelper.LogError(ex);
-                CustomDialog customMessageBox = new CustomDialog((string)FindResource("DeleteError"), DialogButtons.OK, 404, 216);
-                customMessageBox.ShowDialog();
+                CustomDialog errorMessageBox = new CustomDialog((string)FindResource("DeleteError"), DialogButtons.OK, 404, 216);
+                errorMessageBox.ShowDialog();
                 return;
             }
 

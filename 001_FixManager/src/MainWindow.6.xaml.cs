@@ -322,7 +322,7 @@ namespace FixManager
         {
             if (Regex.Match(key.ToString(), @"^D[0-9]$", RegexOptions.IgnoreCase).Success)
             {
-                KeyConverter kc = new KeyConverter();
+                System.Windows.Input.KeyConverter kc = new System.Windows.Input.KeyConverter();
                 return kc.ConvertToString(key);
             }
 

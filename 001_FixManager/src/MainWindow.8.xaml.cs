@@ -9,12 +9,10 @@ using System.Windows.Threading;
 using System.Security.Cryptography;
 using System.Runtime;
 using System.Threading;
-using MessageBox = FixManager.Classes.Message.MessageBox;
 using CheckBox = System.Windows.Controls.CheckBox;
 using MenuItem = System.Windows.Controls.MenuItem;
 using FixManager.Model;
 using System.Globalization;
-using FixManager.Classes;
 
 namespace FixManager
 {
@@ -27,7 +25,7 @@ namespace FixManager
         {
             comboBox_GameEngine.SelectionChanged -= comboBox_GameEngine_SelectionChanged;
 
-            if (tabView == TabView.CreateProfile)
+            if (tabView == TabView.NewProfile)
             {                
                 comboBox_InstalledPrograms.SelectedIndex = -1;
 
@@ -386,7 +384,7 @@ namespace FixManager
 
                 loadFixDescriptionInGui(fix, "edit");
 
-                if (fix.RenderApi == FixRenderApiMode.Dx9)
+                if (fix.RenderApi == RenderApi.Unknown)
                 {
                     comboBox_RenderApi.SelectedIndex = 0;
                 }

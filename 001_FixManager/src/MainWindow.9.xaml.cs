@@ -1,13 +1,9 @@
-using FixManager.Forms;
 using FixManager.Helpers;
 using FixManager.Model;
-using FixManager.Tabs;
 using FixManager.ViewModels;
 using FixManager.Wrapper;
 using FixManager.Wrapper.Cmu;
-using HtmlToXamlConverter;
 using NvAPIWrapper.Native.DRS;
-using NvAPIWrapper.Native.GPU;
 using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
@@ -18,9 +14,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
-using TheGamesDBAPI.WAPI.Game;
 using Frame = System.Windows.Controls.Frame;
-using Point = NvAPIWrapper.Native.General.Point;
 using RadioButton = System.Windows.Controls.RadioButton;
 using TextBox = System.Windows.Controls.TextBox;
 

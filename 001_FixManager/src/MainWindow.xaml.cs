@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using FixManager.ChnageLog;
 using FixManager.Helpers;
 using FixManager.Model;
 using Microsoft.Win32;

@@ -185,32 +185,32 @@ namespace FixManager
             trayIcon.Text = ("3D Fix Manager v" + programVersion).Replace(",", ".");
             trayIcon.MouseUp += new System.Windows.Forms.MouseEventHandler(notifyIcon_MouseUp);
 
-            trayIcon.ContextMenu = new System.Windows.Forms.ContextMenu();
+            trayIcon.ContextMenuStrip = new System.Windows.Forms.ContextMenuStrip();
 
-            System.Windows.Forms.MenuItem menuItem_Show = new System.Windows.Forms.MenuItem();
+            System.Windows.Forms.ToolStripMenuItem menuItem_Show = new System.Windows.Forms.ToolStripMenuItem();
             menuItem_Show.Name = "Show";
             menuItem_Show.Text = (string)TryFindResource("Show");
             menuItem_Show.Click += new System.EventHandler(menuItemShow_Click);
-            trayIcon.ContextMenu.MenuItems.Add(menuItem_Show);
+            trayIcon.ContextMenuStrip.Items.Add(menuItem_Show);
 
-            System.Windows.Forms.MenuItem menuItem_DriverHack = new System.Windows.Forms.MenuItem();
+            System.Windows.Forms.ToolStripMenuItem menuItem_DriverHack = new System.Windows.Forms.ToolStripMenuItem();
             menuItem_DriverHack.Name = "DriverMod";
             menuItem_DriverHack.Text = (string)TryFindResource("EnableDriverMod");
             menuItem_DriverHack.Click += new System.EventHandler(ApplyGeforceHackItem_Click);
             menuItem_DriverHack.Visible = Settings.Default.UseGlobalDriverHack;
-            trayIcon.ContextMenu.MenuItems.Add(menuItem_DriverHack);
+            trayIcon.ContextMenuStrip.Items.Add(menuItem_DriverHack);
 
-            System.Windows.Forms.MenuItem menuItem_Enable3D = new System.Windows.Forms.MenuItem();
+            System.Windows.Forms.ToolStripMenuItem menuItem_Enable3D = new System.Windows.Forms.ToolStripMenuItem();
             menuItem_Enable3D.Name = "3D";
             menuItem_Enable3D.Text = (string)TryFindResource("Enable3D");
             menuItem_Enable3D.Click += new System.EventHandler(Enable3dItem_Click);
-            trayIcon.ContextMenu.MenuItems.Add(menuItem_Enable3D);
+            trayIcon.ContextMenuStrip.Items.Add(menuItem_Enable3D);
 
-            System.Windows.Forms.MenuItem menuItem_Close = new System.Windows.Forms.MenuItem();
+            System.Windows.Forms.ToolStripMenuItem menuItem_Close = new System.Windows.Forms.ToolStripMenuItem();
             menuItem_Close.Name = "Close";
             menuItem_Close.Text = (string)TryFindResource("Close");
             menuItem_Close.Click += new System.EventHandler(menuItemClose_Click);
-            trayIcon.ContextMenu.MenuItems.Add(menuItem_Close);
+            trayIcon.ContextMenuStrip.Items.Add(menuItem_Close);
         }
         void ApplyGeforceHackItem_Click(object sender, System.EventArgs e)
         {

@@ -2,7 +2,6 @@ using FixManager.Helpers;
 using FixManager.Model;
 using Microsoft.Win32;
 using NvAPIWrapper;
-using NvAPIWrapper.Display;
 using Valve.VR;
 using Application = System.Windows.Application;
 

@@ -19,17 +19,8 @@ using TheGamesDBAPI;
 using System.Diagnostics.Eventing.Reader;
 using System.IO.Compression;
 using System.Net.NetworkInformation;
-using static FixManager.Helpers.SteamHelper;
-using static FixManager.Helpers.LocalizeResources;
-using static FixManager.Helpers.FakeUpdateHelper;
-using static FixManager.Helpers.DetectGLideNHelper;
 using static FixManager.Helpers.Display;
-using static FixManager.Helpers.WindowsVersion;
-using static FixManager.Helpers.FixProfileManager;
-using SteamKit2;
 using static FixManager.Update.ProgramUpdate;
-using static FixManager.Patreon.PatreonLogin;
-using Mxk.Xinput.Api;
 
 
 namespace FixManager
@@ -675,7 +666,7 @@ namespace FixManager
                 else if (tabControl_SubSettings.SelectedIndex == 2)
                 {
                     Display.RefreshDisplayNames();
-                    fillComboboxesWithResolutions();
+                    fillComboboxesWithResolutions(false, DisplayType.All);
                 }
             }
 

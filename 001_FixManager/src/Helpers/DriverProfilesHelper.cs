@@ -6,7 +6,6 @@ using System.Runtime.ExceptionServices;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Threading;
-using static FixManager.Helpers.FileManager;
 using System.Windows.Controls;
 
 namespace FixManager.Helpers

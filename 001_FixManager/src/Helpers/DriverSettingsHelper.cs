@@ -17,6 +17,23 @@ namespace FixManager.Helpers
             FullscreenOnly,
             WindowedAndFullscreen
         }
+
+        public enum VsyncMode
+        {
+            ApplicationControlled = 0,
+            Off = 1,
+            On = 2,
+            Adaptive = 3,
+            AdaptiveHalf = 4,
+            Fast = 5
+        }
+
+        public enum MonitorTechnology
+        {
+            Gsync = 0,
+            Ulmb = 1,
+            FixedRefreshRate = 2
+        }
         #endregion
 
         #region Methods

@@ -142,3 +142,12 @@ namespace FixManager.Helpers
         public uint _4frames = 0x00000004;
     }
 }
+
+namespace FixManager.Helpers
+{
+    // The values of the setting DrsMonitorTechnology2D (index of comboBox_MonitorTechnology2D)
+    public static class DRS_MONITOR_TECHNOLOGY_TYPE
+    {
+        public const int DRS_GSYNC = 0;
+    }
+}

@@ -1,6 +1,5 @@
 using FixManager.Model;
 using FixManager.Properties;
-using FixManager.Ressources.Custom.Dialog;
 using IniParser.Model;
 using IniParser.Parser;
 using Microsoft.Win32;

@@ -110,7 +110,7 @@ namespace FixManager.Helpers
 
             foreach (var searchPath in fixProfile.WrapperPaths)
             {
-                var dllFiles = dirSearch(new DirectoryInfo(searchPath), possibleInstalledDlls, SearchOption.SearchAll, new List<FileInfo>(), 0, 0);
+                var dllFiles = dirSearch(new DirectoryInfo(searchPath), possibleInstalledDlls, SearchOption.AllDirectories, new List<FileInfo>(), 0, 0);
                 foreach (var dllFile in dllFiles)
                 {
                     Console.WriteLine(dllFile);

@@ -17,12 +17,9 @@ using IniParser;
 using SharpCompress.Archives;
 using SharpCompress.Common;
 using SharpCompress.Readers;
-using SharpDX.XInput;
-using SharpDX.Win32;
 using File = System.IO.File;
 using FixManager.Helpers;
 using SevenZip;
-using SteamKit2;
 using System.Windows;
 
 namespace FixManager.Helpers
@@ -201,7 +198,7 @@ namespace FixManager.Helpers
                     "3DVisionWrapper.ini",
                     "Vk3DVision.ini"
                 };
-                var fileInfos = dirSearch(new DirectoryInfo(activeFixPath), filter, SearchOption.SearchAll, new List<FileInfo>(), 0, 4);
+                var fileInfos = dirSearch(new DirectoryInfo(activeFixPath), filter, SearchOption.AllDirectories, new List<FileInfo>(), 0, 4);
 
                 var list = getDllsWithShortestPaths(fileInfos, activeFixPath.Length);
 
@@ -349,7 +346,7 @@ namespace FixManager.Helpers
                 if (Directory.Exists(pathToCheck))
                 {
                     List<FileInfo> fileList = new List<FileInfo>();
-                    fileList = dirSearch(new DirectoryInfo(pathToCheck), "d3d9.dll|d3d11.dll|opengl32.dll", SearchOption.SearchFirst, new List<FileInfo>(), 0, 2);
+                    fileList = dirSearch(new DirectoryInfo(pathToCheck), "d3d9.dll|d3d11.dll|opengl32.dll", SearchOption.TopDirectoryOnly, new List<FileInfo>(), 0, 2);
                     if (fileList.Count > 0)
                     {
                         return true;

@@ -35,7 +35,7 @@ namespace FixManager.Helpers
         public static string errorLogFilePath = System.IO.Path.Combine(Directory.GetCurrentDirectory(), "error_log.txt");
         public static bool createNewErrorLogFile = true;
         public static List<string> HelixmodDlls = new List<string>() { "d3d9.dll", "d3d9_disabled.dll", "helixmod.dll", "helixmod_disabled.dll",
-                                                             "visiond3d9.dll", "visiond3d9_disabled.dll", "d3d10.dll,", "d3d10_disabled.dll", "d3d11.dll", "d3d11_disabled.dll" };
+                                                             "visiond3d9.dll", "visiond3d9_disabled.dll", "d3d10.dll", "d3d10_disabled.dll", "d3d11.dll", "d3d11_disabled.dll" };
         public static List<string> MigotoDlls = new List<string>() { "d3d10.dll", "d3d10_disabled.dll" , "d3d11.dll", "d3d11_disabled.dll",
                                                             "visiond3d11.dll", "visiond3d11_disabled.dll" };
         public static List<string> Geo11Dlls = new List<string>() { "d3d11.dll" };
@@ -325,7 +325,7 @@ namespace FixManager.Helpers
                 string srcShaderPath = Path.Combine(sourcePath, "shaderpacks");
                 if (Directory.Exists(srcShaderPath))
                 {
-                    DirectoryCopy(srcShaderPath, Path.Combine(fixProfile.GameRootPath, "shaderpacks"), true);
+                    Update.ProgramUpdate.DirectoryCopy(srcShaderPath, Path.Combine(fixProfile.GameRootPath, "shaderpacks"), true, "", "");
                 }
                 return true;
             }

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace FixManager.Model
 {
-	public class DownloadService : ObservableObject
+	public class DownloadService : NotifyPropertyChanged
     {
 		/// <summary>
 		/// Web client that is used to download the file.

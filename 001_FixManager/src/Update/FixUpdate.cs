@@ -771,7 +771,7 @@ namespace FixManager.Update
         public void CreateCleanedProfileCopies(ReleaseType releaseType)
         {
             string sourceDirectory = "";
-            if (releaseType == ReleaseType.Regular)
+            if (releaseType == ReleaseType._3dFixManager)
             {
                 sourceDirectory = Path.Combine(Directory.GetCurrentDirectory(), @"Releases\3D_Fix_Manager");
             }

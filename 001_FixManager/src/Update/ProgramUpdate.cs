@@ -367,7 +367,7 @@ namespace FixManager.Update
             }   
         }
 
-        private static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs, string exludeListFiles, string excludeListFolders)
+        internal static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs, string exludeListFiles, string excludeListFolders)
         {
             DirectoryInfo dir = new DirectoryInfo(sourceDirName);
 

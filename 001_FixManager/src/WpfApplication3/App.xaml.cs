@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Threading;
 using FixManager.Helpers;
@@ -8,6 +9,14 @@ namespace WpfApplication3
 	{
 		public App()
 		{
+		}
+
+		[STAThread]
+		public static void Main()
+		{
+			App app = new App();
+			app.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("Resources/StringResources_en.xaml", UriKind.Relative) });
+			app.Run(new FixManager.MainWindow());
 		}
 	}
 }

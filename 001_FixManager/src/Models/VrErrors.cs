@@ -1,0 +1,15 @@
+namespace FixManager.Models
+{
+	public enum VrError
+	{
+		WmrFixNotInstalled,
+		HeadsetNotConnected,
+		SteamVrNotInstalled,
+		SteamVrNotInitialized
+	}
+
+	public enum VrWarning
+	{
+		WmrFixNotInstalled
+	}
+}
