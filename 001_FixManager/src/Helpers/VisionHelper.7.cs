@@ -298,7 +298,7 @@ namespace FixManager.Helpers
                 }
             }
 
-            if (Settings.Default.SearchPathsEnabled && !Settings.Default.EnableCachedPaths)
+            if (Settings.Default.SearchPathsEnabled && !(Settings.Default.EnableCachedPaths && ProgramSettings.IsAppStart))
             {
                 findGamesBySearchPaths();
             }

@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using FixManager.Helpers;
+using FixManager.Model;
+using FixManager.Update;
+using Xunit;
+
+namespace Tests.FixManager
+{
+    public class FixProfileRulesTests
+    {
+        [Theory]
+        [InlineData("1.3.9", "1.3.10", true)]
+        [InlineData("1.3.16.0", "1.3.14", false)]
+        [InlineData("1.3.14", "1.3.14.0", false)]
+        [InlineData("0.99.25", "1.3.10", true)]
+        [InlineData("Experimental", "1.3.10", false)]
+        [InlineData(null, "1.3.10", false)]
+        public void isVersionASmallerThanVersionB_ComparesDottedNumbers(string versionA, string versionB, bool smaller)
+        {
+            Assert.Equal(smaller, VisionHelper.isVersionASmallerThanVersionB(versionA, versionB));
+        }
+
+        [Fact]
+        public void RenderApiNames_ReadTheComboNamesAndTheEnumNames_AndGiveTheComboNamesBack()
+        {
+            foreach (RenderApi renderApi in Enum.GetValues(typeof(RenderApi)))
+            {
+                if (renderApi != RenderApi.Unknown)
+                {
+                    Assert.Equal(renderApi, VisionHelper.getEnumFromRenderApiName(VisionHelper.getFriendlyRenderApiName(renderApi)));
+                    Assert.Equal(renderApi, VisionHelper.getEnumFromRenderApiName(renderApi.ToString()));
+                }
+            }
+            Assert.Equal("DirectX 11", VisionHelper.getFriendlyRenderApiName(RenderApi.DirectX11));
+            Assert.Equal(RenderApi.Unknown, VisionHelper.getEnumFromRenderApiName("DirectX 13"));
+            Assert.Equal(RenderApi.Unknown, VisionHelper.getEnumFromRenderApiName("7"));
+            Assert.Equal(RenderApi.Unknown, VisionHelper.getEnumFromRenderApiName(null));
+        }
+
+        [Fact]
+        public void cleanStringForComparison_MatchesAFolderNameWithTheProfileTitle()
+        {
+            Assert.Equal(VisionHelper.cleanStringForComparison("Tom Clancy's The Division"), VisionHelper.cleanStringForComparison("The_Division"));
+            Assert.Equal("witcher3wildhunt", VisionHelper.cleanStringForComparison("Witcher 3: Wild Hunt GOTY Edition"));
+        }
+
+        [Theory]
+        [InlineData((ushort)0x014C, FileArchitecture.x32)]
+        [InlineData((ushort)0x8664, FileArchitecture.x64)]
+        [InlineData((ushort)0xAA64, FileArchitecture.Unknown)]
+        public void getFileArchitecture_ReadsTheMachineOfThePeHeader(ushort machine, FileArchitecture architecture)
+        {
+            using (var files = new TestFiles())
+            {
+                byte[] exe = new byte[0x100];
+                exe[0] = (byte)'M';
+                exe[1] = (byte)'Z';
+                BitConverter.GetBytes(0x80).CopyTo(exe, 0x3C);
+                new byte[] { (byte)'P', (byte)'E', 0, 0 }.CopyTo(exe, 0x80);
+                BitConverter.GetBytes(machine).CopyTo(exe, 0x84);
+                string path = Path.Combine(files.Folder, "game.exe");
+                File.WriteAllBytes(path, exe);
+
+                var visionHelper = TestFiles.WithoutConstructor<VisionHelper>();
+                Assert.Equal(architecture, visionHelper.getFileArchitecture(path));
+            }
+        }
+
+        [Fact]
+        public void getFileArchitecture_IsUnknownForAFileThatIsNoExeAndForAMissingFile()
+        {
+            using (var files = new TestFiles())
+            {
+                var visionHelper = TestFiles.WithoutConstructor<VisionHelper>();
+                Assert.Equal(FileArchitecture.Unknown, visionHelper.getFileArchitecture(files.Write("readme.exe", new string('x', 200))));
+                Assert.Equal(FileArchitecture.Unknown, visionHelper.getFileArchitecture(Path.Combine(files.Folder, "missing.exe")));
+            }
+        }
+
+        [Fact]
+        public void readValuesForModifyingGameIni_ReadsTheSixTextFilesOfTheProfile()
+        {
+            using (var files = new TestFiles())
+            {
+                files.Write("default_values.ini", "[Display]\nStereo=0");
+                files.Write("modify_values.ini", "[Display]\nStereo=1");
+                files.Write("default_values_02.ini", "d2");
+                files.Write("modify_values_02.ini", "m2");
+                files.Write("modify_values_03.ini", "m3");
+                var fixProfile = new FixProfile { FixProfilePath = files.Folder };
+
+                TestFiles.WithoutConstructor<FixUpdate>().readValuesForModifyingGameIni(fixProfile);
+
+                Assert.Equal("[Display]\nStereo=0", fixProfile.DefaultValuesForGameIni);
+                Assert.Equal("[Display]\nStereo=1", fixProfile.ModifyValuesForGameIni);
+                Assert.Equal("d2", fixProfile.DefaultValuesForGameIni02);
+                Assert.Equal("m2", fixProfile.ModifyValuesForGameIni02);
+                Assert.Null(fixProfile.DefaultValuesForGameIni03);
+                Assert.Equal("m3", fixProfile.ModifyValuesForGameIni03);
+            }
+        }
+    }
+}
