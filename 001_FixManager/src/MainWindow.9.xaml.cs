@@ -611,7 +611,7 @@ namespace FixManager
             }
         }
 
-        private void textBox_KeyDown(object sender, KeyEventArgs e)
+        internal void textBox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
             {

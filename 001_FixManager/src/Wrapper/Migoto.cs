@@ -765,7 +765,7 @@ namespace FixManager.Wrapper
                         myWindow.checkBox_EnableAlternativeMode.IsChecked = true;
                         myWindow.comboBox_StereoMode.SelectedIndex = value;
                     }
-                    else if (value >= 0 && value > myWindow.comboBox_StereoMode.Items.Count)
+                    else if (value >= 0 && value < myWindow.comboBox_StereoMode.Items.Count)
                     {
                         myWindow.comboBox_StereoMode.SelectedIndex = value; //mode=0 or 1 or 2
                     }
@@ -2347,16 +2347,6 @@ namespace FixManager.Wrapper
             return this.hotkeys.Count - 1;
         }
 
-        protected override void addNewConst_Click(object sender, RoutedEventArgs e)
-        {
-            ((Button)sender).Visibility = Visibility.Hidden;
-            string presetName = ((Button)sender).Tag.ToString();
-            int hotkeyIndex = myWindow.comboBox_Hotkeys.SelectedIndex;
-            int presetIndex = findPresetIndexByName(presetName, hotkeyIndex);
-            Grid grid = makeGuiShaderConst(hotkeyIndex, presetIndex, true);
-            this.hotkeys[hotkeyIndex].presets[presetIndex].stackPanel.Children.Add(grid);
-        }
-
         public override void removeHotkey(int hotkeyIndex)
         {
             Console.WriteLine("Lösche Index: " + hotkeyIndex.ToString());
@@ -2388,18 +2378,6 @@ namespace FixManager.Wrapper
             this.hotkeys[hotkIndex].presets.RemoveAt(presetIndex);
             this.readGuiHotkeys(hotkIndex, false);
             this.myWindow.WrapPanel_Presets.Children.RemoveAt(presetIndex);
-        }
-
-        public override bool checkHotkeyFields()
-        {
-            foreach (KeySection hotkey in hotkeys)
-            {
-                if ((hotkey.key == "") || (hotkey.key == null))
-                {
-                    return false;
-                }
-            }
-            return true;
         }
 
         protected override void removePreset_Click(object sender, RoutedEventArgs e)

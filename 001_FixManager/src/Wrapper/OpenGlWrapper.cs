@@ -211,33 +211,6 @@ namespace FixManager.Wrapper
       myWindow.Grid_PresetManagement.Visibility = Visibility.Hidden;
     }
 
-    protected override string getNextHotkeyNumber()
-    {
-      int i = 0;
-
-      if (this.hotkeys.Count == 0)
-        return "1";
-
-      foreach (KeySection section in this.hotkeys)
-      {
-        if (section.name != null)
-        {
-          Match match = Regex.Match(section.name, @"[0-9]+", RegexOptions.IgnoreCase);
-          if (match.Success)
-          {
-            int parsedNumber = -1;
-            if (int.TryParse(match.Value, out parsedNumber))
-            {
-              if (parsedNumber > i)
-                i = parsedNumber;
-            }
-          }
-        }
-      }
-
-      return (i+1).ToString();
-    }
-
     protected override void setHotkeyGuiData(int hotkeyIndex)
     {
       Console.WriteLine(hotkeyIndex);
