@@ -405,7 +405,7 @@ namespace FixManager
             }
         }
 
-        private async void setTabInstallation()
+        internal async void setTabInstallation()
         {
             try
             {

@@ -758,44 +758,224 @@ namespace FixManager.Helpers
         // Install, uninstall and update of fixes
         //##############################################################################################
 
+        /// <summary>
+        /// Installs the extracted 3D fix into the game folder, or with a wrapper folder name ("3dmigoto_x64") the wrapper the program ships
+        /// under Tools next to the game exe, and keeps the wrapper's ini in the profile as its default ini
+        /// </summary>
         public void installFix(FixProfile fixProfile, string wrapperFolder = null)
         {
-            throw new NotImplementedException("issue 7");
+            string sourcePath = wrapperFolder == null ? getCorrectFixFolderForInstall(fixProfile) : getToolsWrapperPath(wrapperFolder);
+            string targetPath = wrapperFolder == null || !File.Exists(fixProfile.GameLauncherPath) ? fixProfile.FixInstallPath : Path.GetDirectoryName(fixProfile.GameLauncherPath);
+            if (!Directory.Exists(sourcePath) || string.IsNullOrEmpty(targetPath))
+            {
+                showErrorLabel("InstallationFailed", fixProfile);
+                return;
+            }
+
+            ProgramUpdate.DirectoryCopy(sourcePath, targetPath, true, "", "");
+
+            string wrapperIniPath = dirSearch(new DirectoryInfo(sourcePath), "^(DX9Settings|DX11Settings|d3dx|3DVisionWrapper|Vk3DVision)\\.ini$", SearchOption.AllDirectories, new List<FileInfo>(), 0, 4).FirstOrDefault()?.FullName;
+            if (wrapperIniPath != null)
+            {
+                Directory.CreateDirectory(Path.Combine(fixProfile.FixProfilePath, relIniPath));
+                File.Copy(wrapperIniPath, Path.Combine(fixProfile.FixProfilePath, relIniPath, Path.GetFileName(wrapperIniPath)), true);
+            }
+
+            setFixProfileData(fixProfile);
+
+            // the user's saved changes of the fix settings come back with the fix
+            if (File.Exists(fixProfile.CustomIniPath) && fixProfile.FixInstalled && fixProfile.ActiveIniPaths.Count > 0 && !fixProfile.ActiveIniPaths[0].Equals(fixProfile.CustomIniPath) &&
+                (!showBackupDialog || new CustomDialog((string)myWindow.FindResource("RestoreCustomIni"), DialogButtons.YesNo, 404, 216).ShowDialog() == true))
+            {
+                File.Copy(fixProfile.CustomIniPath, fixProfile.ActiveIniPaths[0], true);
+            }
+
+            if (show3dMigotoUpdateDialog && fixProfile.Allow3dMigotoUpdate == 1 && is3DMigotoUpdateAvailable(fixProfile) &&
+                new CustomDialog(myWindow.FindResource("UpdateMigoto") + fixProfile.WrapperVersion + "\n" + myWindow.FindResource("LatestVersion") + getLatest3dMigotoVersionNumber(), DialogButtons.YesNo) { Width = 450, Height = 230 }.ShowDialog() == true)
+            {
+                updateInstalledMigotoFiles(fixProfile);
+            }
+
+            myWindow.setTabInstallation();
+            showSuccessLabel(fixProfile.FixInstalled ? "InstallFixCompleted" : "InstallationFailed", fixProfile);
         }
 
+        /// <summary>
+        /// The folder of the extracted download that holds the fix files: archives that wrap the fix in a single folder are entered
+        /// </summary>
         public string getCorrectFixFolderForInstall(FixProfile fixProfile)
         {
-            throw new NotImplementedException("issue 7");
+            string fixFolder = Path.Combine(fixProfile.FixProfilePath, relExtractionPath);
+            while (Directory.Exists(fixFolder) && Directory.GetFiles(fixFolder).Length == 0 && Directory.GetDirectories(fixFolder).Length == 1)
+            {
+                fixFolder = Directory.GetDirectories(fixFolder)[0];
+            }
+            return fixFolder;
         }
 
+        // "3dmigoto_x64" is Tools\3dmigoto\x64
+        private static string getToolsWrapperPath(string wrapperFolder)
+        {
+            return Path.Combine(new[] { Directory.GetCurrentDirectory(), "Tools" }.Concat(wrapperFolder.Split('_')).ToArray());
+        }
+
+        /// <summary>
+        /// Removes the installed fix or wrapper from the game folder: its wrapper files and every file the fix brought
+        /// </summary>
         public void uninstallFix(FixProfile fixProfile)
         {
-            throw new NotImplementedException("issue 7");
+            try
+            {
+                string sourcePath = getCorrectFixFolderForInstall(fixProfile);
+                if (fixProfile.DownloadUrls.Count == 0)
+                {
+                    sourcePath = getToolsWrapperPath(getCorrectWrapperName(fixProfile.RenderApi, getFileArchitecture(fixProfile.GameLauncherPath)) ?? "");
+                }
+
+                foreach (string wrapperFilePath in fixProfile.WrapperFilePaths.ToList())
+                {
+                    File.Delete(wrapperFilePath);
+                }
+                string versionFilePath = Path.Combine(fixProfile.WrapperPaths.FirstOrDefault() ?? "", "3dfix_version.ini");
+                if (File.Exists(versionFilePath))
+                {
+                    File.Delete(versionFilePath);
+                }
+
+                string targetPath = fixProfile.DownloadUrls.Count == 0 && File.Exists(fixProfile.GameLauncherPath) ? Path.GetDirectoryName(fixProfile.GameLauncherPath) : fixProfile.FixInstallPath;
+                if (Directory.Exists(sourcePath) && !string.IsNullOrEmpty(targetPath))
+                {
+                    foreach (string sourceFile in Directory.GetFiles(sourcePath, "*", System.IO.SearchOption.AllDirectories))
+                    {
+                        string installedFile = Path.Combine(targetPath, Path.GetRelativePath(sourcePath, sourceFile));
+                        if (File.Exists(installedFile) && !string.Equals(installedFile, fixProfile.GameLauncherPath, StringComparison.OrdinalIgnoreCase))
+                        {
+                            File.Delete(installedFile);
+                        }
+                    }
+                    foreach (string sourceFolder in Directory.GetDirectories(sourcePath, "*", System.IO.SearchOption.AllDirectories).OrderByDescending(x => x.Length))
+                    {
+                        string installedFolder = Path.Combine(targetPath, Path.GetRelativePath(sourcePath, sourceFolder));
+                        if (Directory.Exists(installedFolder) && !Directory.EnumerateFileSystemEntries(installedFolder).Any())
+                        {
+                            Directory.Delete(installedFolder);
+                        }
+                    }
+                }
+
+                setFixProfileData(fixProfile);
+                myWindow.setTabInstallation();
+                showSuccessLabel(fixProfile.FixInstalled ? "UninstallFailed" : "UninstallCompleted", fixProfile);
+            }
+            catch (Exception e)
+            {
+                LogError(e);
+                showErrorLabel("UninstallFailed", fixProfile);
+            }
         }
 
+        /// <summary>
+        /// For a profile that uses the Geo-11 driver: installs the Geo-11 files the program ships (Tools\Geo11) over the installed fix
+        /// </summary>
         public void InstallGeo11(FixProfile fixProfile)
         {
-            throw new NotImplementedException("issue 7");
+            if (fixProfile.UseGeo11Driver != 1 || !fixProfile.GameInstalled)
+            {
+                return;
+            }
+            string sourcePath = getToolsWrapperPath("Geo11_" + getFileArchitecture(fixProfile.GameLauncherPath));
+            string targetPath = fixProfile.WrapperFilePaths.Select(Path.GetDirectoryName).FirstOrDefault() ?? fixProfile.WrapperPaths.FirstOrDefault();
+            if (Directory.Exists(sourcePath) && !string.IsNullOrEmpty(targetPath))
+            {
+                ProgramUpdate.DirectoryCopy(sourcePath, targetPath, true, "", "");
+                setFixProfileData(fixProfile);
+            }
         }
 
-        public Task postProcessExtraction(FixProfile fixProfile)
+        /// <summary>
+        /// After the downloads are extracted: records the fix in info.ini, then installs it (and starts the game) or downloads the next fix
+        /// </summary>
+        public async Task postProcessExtraction(FixProfile fixProfile)
         {
-            throw new NotImplementedException("issue 7");
+            await Task.Run(() => writeAdditionalFixInfoToIni(fixProfile));
+            fixProfile.FixExtracted = true;
+            showSuccessLabel("ExtractionSuccessful", fixProfile);
+
+            if (continueWithFixInstall)
+            {
+                installFix(fixProfile);
+                InstallGeo11(fixProfile);
+                if (startGameAfterDownload)
+                {
+                    myWindow.startGame(playMode, fixProfile);
+                }
+            }
+            else if (continueWithNextFixDownload)
+            {
+                downloadNext3dFix();
+            }
         }
 
+        /// <summary>
+        /// True when the installed 3DMigoto is older than the one the program ships
+        /// </summary>
         public bool is3DMigotoUpdateAvailable(FixProfile fixProfile)
         {
-            throw new NotImplementedException("issue 7");
+            return fixProfile.WrapperType == WrapperType._3dmigoto_DX11 && fixProfile.FixInstalled &&
+                   isVersionASmallerThanVersionB(fixProfile.WrapperVersion, getLatest3dMigotoVersionNumber());
         }
 
-        public bool updateInstalledMigotoFiles(FixProfile fixProfile, bool showDialogs = false)
+        /// <summary>
+        /// Replaces the installed 3DMigoto dlls by the ones the program ships (Tools\3Dmigoto), keeping the fix's ini, shaders and
+        /// whether the fix is disabled; without force only when an update is available. True when the files were replaced.
+        /// </summary>
+        public bool updateInstalledMigotoFiles(FixProfile fixProfile, bool force = false)
         {
-            throw new NotImplementedException("issue 7");
+            if (!force && !is3DMigotoUpdateAvailable(fixProfile))
+            {
+                return false;
+            }
+            string sourcePath = getToolsWrapperPath("3Dmigoto_" + (fixProfile.WrapperArchitecture == FileArchitecture.Unknown ? getFileArchitecture(fixProfile.GameLauncherPath) : fixProfile.WrapperArchitecture));
+            List<string> migotoDllPaths = fixProfile.WrapperFilePaths.Where(x => MigotoDlls.Contains(Path.GetFileName(x), StringComparer.OrdinalIgnoreCase)).ToList();
+            if (!Directory.Exists(sourcePath) || migotoDllPaths.Count == 0)
+            {
+                return false;
+            }
+
+            foreach (string migotoDllPath in migotoDllPaths)
+            {
+                string suffix = Path.GetFileNameWithoutExtension(migotoDllPath).EndsWith("_disabled", StringComparison.OrdinalIgnoreCase) ? "_disabled" : "";
+                foreach (string sourceDll in Directory.GetFiles(sourcePath, "*.dll"))
+                {
+                    string targetName = Path.GetFileNameWithoutExtension(sourceDll).Equals("d3d11", StringComparison.OrdinalIgnoreCase)
+                        ? Path.GetFileNameWithoutExtension(migotoDllPath).Replace("_disabled", "") + suffix + ".dll"
+                        : Path.GetFileName(sourceDll);
+                    File.Copy(sourceDll, Path.Combine(Path.GetDirectoryName(migotoDllPath), targetName), true);
+                }
+            }
+
+            setFixProfileData(fixProfile);
+            return true;
         }
 
         public int updateAllInstalledMigotoFiles()
         {
-            throw new NotImplementedException("issue 7");
+            int updateCount = 0;
+            foreach (FixProfile fixProfile in FixProfiles)
+            {
+                try
+                {
+                    if (fixProfile.Allow3dMigotoUpdate == 1 && updateInstalledMigotoFiles(fixProfile))
+                    {
+                        updateCount++;
+                    }
+                }
+                catch (Exception e)
+                {
+                    LogError(e);
+                }
+            }
+            return updateCount;
         }
 
         public void insertReferenceDataIntoDb()
