@@ -177,7 +177,7 @@ namespace FixManager
             saveWindowHandle();
             trayIcon.Visible = true;
             TranslateTrayIconTexts();
-            processStopWatcher.EventArrived += processStopEvent_EventArrived;
+            processStopWatcher.EventArrived += monitorProcessClosing;
             processStopWatcher.Start();
 
             processStartWatcher.EventArrived += processStartEvent_EventArrived;

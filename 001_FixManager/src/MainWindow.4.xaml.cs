@@ -96,6 +96,10 @@ namespace FixManager
 					}
 				}
 
+				//### Process watchers ###
+				processStartWatcher?.Stop();
+				processStopWatcher?.Stop();
+
 				Console.WriteLine("All shutdown functions successfully processed.");
 				this.Closing -= this.myWindow_Closing;
 				Application.Current.Shutdown();

@@ -137,6 +137,7 @@ namespace FixManager
                             BitmapImage bitmapImage = await IconHelper.LoadBitmapImageAsync(imageFilePath, BitmapCreateOptions.None);
                             Image image = new Image();
                             image.Source = bitmapImage;
+                            image.Tag = imageFilePath;
                             image.Width = double.NaN;
                             image.Height = double.NaN;
                             paragraph.Margin = new Thickness(0, 10, 0, 0);

@@ -398,8 +398,8 @@ namespace FixManager.Models
 
                 string content = File.ReadAllText(configPath);
                 content = content.Replace(
-                    "\"featureOverlay\" : false,",
-                    "\"featureOverlay\" : true,");
+                    "\"featureOverlay\": false,",
+                    "\"featureOverlay\": true,");
 
                 File.WriteAllText(configPath, content);
             } catch (Exception) {
@@ -419,7 +419,7 @@ namespace FixManager.Models
 
             string content = File.ReadAllText(configPath);
 
-            return content.IndexOf("\"featureOverlay\" : false,") >= 0;
+            return content.IndexOf("\"featureOverlay\": false,") >= 0;
         }
 
         /// <summary>
