@@ -736,6 +736,7 @@ namespace FixManager
 
         private void comboBox_Languages_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            ChangeLanguage(comboBox_Languages.SelectedIndex);
         }
 
         private void button_Donate_Click(object sender, RoutedEventArgs e)

@@ -1,7 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
+using System.Windows.Media;
 using System.Windows.Shapes;
+using FixManager.Properties;
+using FixManager.ValueConverter;
 using xamlSpinnersWPF;
 
 namespace FixManager
@@ -1379,6 +1388,7 @@ namespace FixManager
         public void InitializeComponent()
         {
             myWindow = this;
+            placeControls();
             myWindow.Closing += myWindow_Closing;
             myWindow.ContentRendered += myWindow_ContentRendered;
             myWindow.Loaded += myWindow_Loaded;
@@ -1674,7 +1684,10 @@ namespace FixManager
                 comboBox_OverrideScreenWidth, comboBox_OverrideScreenHeight, comboBox_OverrideRefreshRate,
                 comboBox_StereoFlagsDX10, comboBox_2DDHUDSettings, comboBox_CmuStereoTexture, comboBox_Cmu2DDHUDSettings
             })
+            {
+                comboBox.IsEditable = true;
                 comboBox.DropDownClosed += editableComobox_DropDownClosed;
+            }
 
             foreach (ComboBox comboBox in new[]
             {
@@ -1709,6 +1722,7 @@ namespace FixManager
                 comboBox_VrDesktopWidth, comboBox_VrDesktopHeight, comboBox_VrDesktopRefreshRate
             })
             {
+                comboBox.IsEditable = true;
                 comboBox.DropDownClosed += editableComobox_DropDownClosed;
                 comboBox.KeyUp += combobox_refreshRate_KeyUp;
                 comboBox.LostFocus += comboBox_MonitorRefreshRate2D_LostFocus;
@@ -1724,6 +1738,7 @@ namespace FixManager
                 comboBox_TvFramerateLimit2d, comboBox_TvFramerateLimit3d, comboBox_VrFramerateLimit
             })
             {
+                comboBox.IsEditable = true;
                 comboBox.DropDownClosed += editableComobox_DropDownClosed;
                 comboBox.KeyUp += combobox_KeyUp;
                 comboBox.LostFocus += framerateCombobox_lostFocus;
@@ -1739,10 +1754,283 @@ namespace FixManager
                 comboBox_TvScanlineIndex2d, comboBox_TvScanlineIndex3d
             })
             {
+                comboBox.IsEditable = true;
                 comboBox.DropDownClosed += editableComobox_DropDownClosed;
                 comboBox.KeyUp += combobox_KeyUp;
                 comboBox.LostFocus += scanlineCombobox_lostFocus;
             }
+        }
+
+        /// <summary>
+        /// Stands in for the layout of the lost MainWindow.xaml, in its plainest form: the window's frame (title bar, left column,
+        /// right column with the tabs, resize handles) by hand, and inside each tab the controls in the order they are declared above.
+        /// There a Border, ScrollViewer, GroupBox, ToolBar or Popup (a section) stacks what follows; a panel followed by a plain control
+        /// is a row of the plain controls that follow it; a panel followed by a container wraps the containers that follow it, until
+        /// a panel of its own kind comes
+        /// </summary>
+        private void placeControls()
+        {
+            WindowStyle = WindowStyle.None;
+            AllowsTransparency = true;
+            Background = Brushes.Transparent;
+            FieldInfo[] fields = typeof(MainWindow).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            foreach (FieldInfo field in fields)
+            {
+                if (field.GetValue(this) is FrameworkElement element && string.IsNullOrEmpty(element.Name))
+                {
+                    element.Name = field.Name;
+                }
+            }
+
+            // the frame
+            double handleSize = (double)FindResource("DoubleResizeHandleSize");
+            ResizeHandlesLeft.HorizontalAlignment = HorizontalAlignment.Left;
+            ResizeHandlesRight.HorizontalAlignment = HorizontalAlignment.Right;
+            ResizeHandleTop.VerticalAlignment = VerticalAlignment.Top;
+            ResizeHandleBottom.VerticalAlignment = VerticalAlignment.Bottom;
+            ResizeHandlesLeft.Width = ResizeHandlesRight.Width = ResizeHandleTop.Height = ResizeHandleBottom.Height = handleSize;
+            foreach (Rectangle handle in new[] { left, topLeft, bottomLeft, right, topRight, bottomRight, top, bottom })
+            {
+                handle.Fill = Brushes.Transparent;
+            }
+            topLeft.VerticalAlignment = topRight.VerticalAlignment = VerticalAlignment.Top;
+            bottomLeft.VerticalAlignment = bottomRight.VerticalAlignment = VerticalAlignment.Bottom;
+            topLeft.Height = topRight.Height = bottomLeft.Height = bottomRight.Height = handleSize;
+            addChildren(ResizeHandleTop, false, top);
+            addChildren(ResizeHandleBottom, false, bottom);
+            addChildren(ResizeHandlesLeft, false, left, topLeft, bottomLeft);
+            addChildren(ResizeHandlesRight, false, right, topRight, bottomRight);
+
+            Title = "3D Fix Manager";
+            ProgramLabel.Content = Title;
+            TitleBar.Background = SystemColors.ActiveCaptionBrush;
+            TitleBar.CornerRadius = new CornerRadius(5, 5, 0, 0);
+            Buttons.Orientation = Orientation.Horizontal;
+            addChildren(Buttons, true, button_CompactGui, button_MinimizeToTray, button_minimize, button_windowed, button_maximize, button_close, comboBox_DisplayProfiles, comboBox_GuiMode, comboBox_Languages);
+            DockPanel.SetDock(Buttons, Dock.Right);
+            TitleBar.Child = addChildren(new DockPanel(), true, Buttons, ProgramLabel);
+
+            addChildren(Grid_Filters, true, comboBox_GameInstalledFilter, comboBox_FixTypeFilter);
+            addChildren(Grid_SearchboxFilter, true, textBox_GameFilter, ResetFilter);
+            addChildren(Grid_Fix_Profile_Management, true, button_RemoveProfile, button_EditProfile, button_NewProfile, button_RefreshGameList);
+            addChildren(Grid_ProfileManagement, false, Grid_Fix_Profile_Management);
+            addChildren(StackPanel_ListedGames, false, Label_CountFilteredGames);
+            DockPanel.SetDock(Grid_ProfileManagement, Dock.Bottom);
+            DockPanel.SetDock(StackPanel_ListedGames, Dock.Bottom);
+            Left_Column.Child = addChildren(new DockPanel(), false, Grid_Filters, Grid_SearchboxFilter);
+            addChildren((DockPanel)Left_Column.Child, true, Grid_ProfileManagement, StackPanel_ListedGames, ListBox_Games);
+            ListBox_Games.IsSynchronizedWithCurrentItem = true;
+            ListBox_Games.DisplayMemberPath = "GameTitle";
+
+            StackPanel_Enable3D.Orientation = StackPanel_EnableGeforceDllHack.Orientation = Orientation.Horizontal;
+            addChildren(StackPanel_Enable3D, false, image3D, toggleButton_EnableNvidia3D);
+            addChildren(StackPanel_EnableGeforceDllHack, false, image3D_Copy, toggleButton_EnableGeforceDllHack);
+            Right_Column.Child = addChildren(new DockPanel(), false, addChildren(new StackPanel { Orientation = Orientation.Horizontal }, false, StackPanel_Enable3D, StackPanel_EnableGeforceDllHack), NoGamesFound, tabControl);
+
+            Column_Left_Side.Width = new GridLength(250);
+            gridSplitter.Width = 5;
+            gridSplitter.HorizontalAlignment = HorizontalAlignment.Stretch;
+            var columns = new Grid();
+            columns.ColumnDefinitions.Add(Column_Left_Side);
+            Content.Background = SystemColors.WindowBrush;
+            Content.Child = addChildren(columns, true, Left_Column, gridSplitter, Right_Column);
+            columns.ColumnDefinitions[1].Width = GridLength.Auto;
+
+            var root = new Grid();
+            root.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            root.RowDefinitions.Add(new RowDefinition());
+            Grid.SetRow(Content, 1);
+            root.Children.Add(TitleBar);
+            root.Children.Add(Content);
+            foreach (Grid handles in new[] { ResizeHandleTop, ResizeHandleBottom, ResizeHandlesLeft, ResizeHandlesRight })
+            {
+                Grid.SetRowSpan(handles, 2);
+                root.Children.Add(handles);
+            }
+            base.Content = root;
+
+            // the tabs
+            int first = Array.FindIndex(fields, field => field.Name == nameof(TabInstallation));
+            int last = Array.FindIndex(fields, field => field.Name == nameof(NoGamesFound));
+            List<FrameworkElement> controls = fields.Skip(first).Take(last - first).Select(field => (FrameworkElement)field.GetValue(this)).ToList();
+            var filledByCode = new HashSet<FrameworkElement> { ImportantGameInfo, BlogTextSeparator, StackPanel_DefinedConstants, WrapPanel_Presets };
+            var bottomBars = new HashSet<FrameworkElement> { CancelSaveGrid, Border_SaveHotkeyChanges };
+            var closedBy = new Dictionary<FrameworkElement, FrameworkElement>
+            {
+                [gameIcon_Popup] = Popup_GameIcon, [btn_ColorSwatch_05] = Popup_ColorPicker,
+                [button_RemoveHyperlink] = Popup_Hyperlink, [btn_HelixGoogleApi] = toolBar
+            };
+            Func<int, bool> isSection = i => controls[i] is Border || controls[i] is ScrollViewer || controls[i] is HeaderedContentControl && !(controls[i] is TabItem) || controls[i] is ToolBar || controls[i] is Popup;
+            Func<int, bool> isContainer = i => i < controls.Count && !filledByCode.Contains(controls[i]) && (isSection(i) || controls[i] is Panel);
+            Func<int, char> kindOf = i => !isContainer(i) ? 'L' : isSection(i) ? 'S' : isContainer(i + 1) ? 'W' : 'R';
+            Func<int, string> signatureOf = i => controls[i].GetType().Name + ">" + controls[i + 1].GetType().Name + ">" + kindOf(i + 1);
+
+            var open = new List<(FrameworkElement owner, FrameworkElement target, char kind, string signature)>();
+            var complete = new HashSet<FrameworkElement>();
+            for (int i = 0; i < controls.Count; i++)
+            {
+                FrameworkElement control = controls[i];
+                if (control is TabItem tab)
+                {
+                    (new[] { TabGeneralAppSettings, TabNvidia3DSettings, TabDisplayProfiles }.Contains(tab) ? tabControl_SubSettings : tabControl).Items.Add(tab);
+                    var tabRoot = new DockPanel();
+                    tab.Content = tabRoot;
+                    open.Clear();
+                    open.Add((tab, tabRoot, 'S', ""));
+                    continue;
+                }
+                if (control is Image && control.Name.StartsWith("image") && controls[i - 1] is ButtonBase button)
+                {
+                    button.Content = control;
+                    continue;
+                }
+
+                char kind = kindOf(i);
+                string signature = kind == 'W' ? signatureOf(i) : "";
+                if (kind != 'L' && !(control is Popup))
+                {
+                    while (open.Count > 1 && open.Last().kind == 'R')
+                        open.RemoveAt(open.Count - 1);
+                }
+                if (kind == 'W' || kind == 'S' && !(control is ToolBar || control is Popup))
+                {
+                    while (open.Count > 1 && complete.Contains(open.Last().owner))
+                        open.RemoveAt(open.Count - 1);
+                }
+                int sameKind = open.FindLastIndex(entry => entry.kind == 'W' && entry.signature == signature);
+                if (kind == 'W' && sameKind > 0)
+                {
+                    open.RemoveRange(sameKind, open.Count - sameKind);
+                }
+
+                if (bottomBars.Contains(control))
+                {
+                    open.RemoveRange(1, open.Count - 1);
+                    DockPanel.SetDock(control, Dock.Bottom);
+                    ((Panel)open[0].target).Children.Insert(0, control);
+                }
+                else
+                {
+                    addChildren(open.Last().target, open.Last().kind == 'R', control);
+                    if (kind != 'W' && kind != 'S' && open.Last().kind == 'S' && !(open.Last().owner is ToolBar || open.Last().owner is Popup))
+                        complete.Add(open.Last().owner);
+                }
+
+                if (kind != 'L')
+                {
+                    FrameworkElement target = control;
+                    if (kind == 'S' && !(control is ToolBar))
+                    {
+                        target = new DockPanel();
+                        if (control is Border border)
+                            border.Child = target;
+                        else if (control is Popup popup)
+                            popup.Child = target;
+                        else
+                            ((ContentControl)control).Content = target;
+                    }
+                    open.Add((control, target, kind, signature));
+                }
+                if (closedBy.TryGetValue(control, out FrameworkElement closed))
+                {
+                    open.RemoveRange(open.FindIndex(entry => entry.owner == closed), open.Count - open.FindIndex(entry => entry.owner == closed));
+                }
+            }
+
+            // captions where the code sets none
+            foreach (FieldInfo field in fields)
+            {
+                object element = field.GetValue(this);
+                string caption = field.Name.StartsWith("tooltip") ? "?" : Regex.Replace(field.Name.Substring(field.Name.IndexOf('_') + 1), "(?<=[a-z0-9])(?=[A-Z])|_", " ");
+                if ((element is Label || element is ButtonBase) && ((ContentControl)element).Content == null)
+                    ((ContentControl)element).Content = caption;
+                else if (element is HeaderedContentControl headered && headered.Header == null)
+                    headered.Header = caption;
+            }
+
+            fillComboBoxLanguageDependent(comboBox_GameInstalledFilter, new List<string> { "AllGames", "InstalledGames" }, 1);
+            comboBox_Languages.Items.Add(new ComboBoxItem { Content = "en" });
+            comboBox_Languages.SelectedIndex = 0;
+            fillComboBoxSimple(comboBox_ModeSelection, new List<string> { "3D Vision", "VR" }, 0);
+            fillComboBoxSimple(comboBox_StereoCrosshair, new List<string> { "1", "2", "3", "4" }, 0);
+            fillComboBoxSimple(comboBox_GuiMode, new List<string> { "Normal", "Compact" }, 0);
+            comboBox_FontSize.IsEditable = comboBox_LineSpacing.IsEditable = true;
+        }
+
+        /// <summary>
+        /// The bindings of the lost MainWindow.xaml, once the combo boxes have their items: the stereo settings bound to their
+        /// DataContext's KeyValue, and each settings control bound to the Settings property its name ends with
+        /// </summary>
+        private void bindSettings()
+        {
+            comboBox_StereoImageType.SetBinding(Selector.SelectedIndexProperty, "KeyValue");
+            comboBox_StereoCrosshair.SetBinding(Selector.SelectedIndexProperty, "KeyValue");
+            comboBox_StereoRefreshRate.SetBinding(ComboBox.TextProperty, "KeyValue");
+            foreach (CheckBox checkBox in new[] { checkBox_LaserSightEnabled, checkBox_StereoAdvancedHKConfig, checkBox_StereoRefreshRate, checkBox_StereoEnabledOnGameLaunch, checkBox_StereoWindowedModeEnabled })
+                checkBox.SetBinding(ToggleButton.IsCheckedProperty, "KeyValue");
+            slider_StereoSeparation.SetBinding(RangeBase.ValueProperty, "KeyValue");
+            slider_SnapShotQuality.SetBinding(RangeBase.ValueProperty, "KeyValue");
+            slider_LaserSightTransparency.SetBinding(RangeBase.ValueProperty, new Binding("KeyValue") { Converter = new LaserSightTransparancyConverter() });
+            foreach (TextBox textBox in new[]
+            {
+                textBox_CycleFrustumAdjust, textBox_SaveStereoImage, textBox_StereoConvergenceAdjustLess, textBox_StereoConvergenceAdjustMore,
+                textBox_StereoSeparationAdjustLess, textBox_StereoSeparationAdjustMore, textBox_StereoToggle, textBox_StereoToggleMode,
+                textBox_ToggleLaserSight, textBox_ToggleMemo, textBox_WriteConfig
+            })
+                textBox.SetBinding(FrameworkElement.TagProperty, new Binding("KeyValue") { Mode = BindingMode.TwoWay });
+
+            foreach (FieldInfo field in typeof(MainWindow).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                PropertyInfo setting = typeof(Settings).GetProperty(field.Name.Substring(field.Name.IndexOf('_') + 1));
+                object control = field.GetValue(this);
+                if (setting == null)
+                    continue;
+                var binding = new Binding(setting.Name) { Source = Settings.Default, Mode = BindingMode.TwoWay };
+                if (control is CheckBox checkBox && setting.PropertyType == typeof(bool))
+                    checkBox.SetBinding(ToggleButton.IsCheckedProperty, binding);
+                else if (control is Slider slider && setting.PropertyType == typeof(double))
+                    slider.SetBinding(RangeBase.ValueProperty, binding);
+                else if (control is TextBox textBox)
+                    textBox.SetBinding(TextBox.TextProperty, binding);
+                else if (control is ComboBox comboBox && (setting.PropertyType == typeof(int) || setting.PropertyType == typeof(bool)))
+                {
+                    binding.Converter = setting.PropertyType == typeof(bool) ? new BoolConverter() : null;
+                    comboBox.SetBinding(Selector.SelectedIndexProperty, binding);
+                }
+                else if (control is ComboBox editableComboBox)
+                {
+                    editableComboBox.IsEditable = true;
+                    editableComboBox.SetBinding(ComboBox.TextProperty, binding);
+                }
+            }
+        }
+
+        private static FrameworkElement addChildren(FrameworkElement container, bool asRow, params UIElement[] children)
+        {
+            foreach (UIElement child in children)
+            {
+                if (container is ItemsControl items)
+                {
+                    items.Items.Add(child);
+                    continue;
+                }
+                if (container is Grid grid && asRow)
+                {
+                    grid.ColumnDefinitions.Add(new ColumnDefinition());
+                    Grid.SetColumn(child, grid.ColumnDefinitions.Count - 1);
+                }
+                else if (container is Grid rows)
+                {
+                    rows.RowDefinitions.Add(new RowDefinition());
+                    Grid.SetRow(child, rows.RowDefinitions.Count - 1);
+                }
+                else if (container is DockPanel && !asRow && DockPanel.GetDock(child) == Dock.Left)
+                {
+                    DockPanel.SetDock(child, Dock.Top);
+                }
+                ((Panel)container).Children.Add(child);
+            }
+            return container;
         }
     }
 }
