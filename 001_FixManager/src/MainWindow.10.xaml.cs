@@ -614,7 +614,7 @@ namespace FixManager
 
         private void button_Help_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process.Start("http://fixmanager.example");
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://fixmanager.example") { UseShellExecute = true });
         }
 
         private void button_Report_Bugs_Click(object sender, RoutedEventArgs e)

@@ -631,11 +631,11 @@ namespace FixManager
                 {
                     if (!string.IsNullOrEmpty(selectedItem.ProductPageUrl))
                     {
-                        Process.Start(selectedItem.ProductPageUrl);
+                        Process.Start(new ProcessStartInfo(selectedItem.ProductPageUrl) { UseShellExecute = true });
                     }
                     else
                     {
-                        Process.Start("http://store.steampowered.com/app/" + selectedItem.SteamAppId);
+                        Process.Start(new ProcessStartInfo("http://store.steampowered.com/app/" + selectedItem.SteamAppId) { UseShellExecute = true });
                     }
                 }
                 catch (Exception exp)
@@ -698,7 +698,7 @@ namespace FixManager
 
         private void button_HelixModBlog_Click(object sender, System.Windows.RoutedEventArgs e)
         {            
-            Process.Start("http://helixmod.blogspot.de/2017/05/3d-fix-manager.html");            
+            Process.Start(new ProcessStartInfo("http://helixmod.blogspot.de/2017/05/3d-fix-manager.html") { UseShellExecute = true });            
         }
 
         private void checkBox_EnableSteamOverlay_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -744,7 +744,7 @@ namespace FixManager
 
         private void label_RivaTunerNotDetected_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Process.Start("http://www.guru3d.com/files-details/rtss-rivatuner-statistics-server-download.html");
+            Process.Start(new ProcessStartInfo("http://www.guru3d.com/files-details/rtss-rivatuner-statistics-server-download.html") { UseShellExecute = true });
         }
     }
 }

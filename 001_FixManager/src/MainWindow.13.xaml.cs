@@ -352,7 +352,7 @@ namespace FixManager
         private void button_GameEngineWikipedia_Click(object sender, RoutedEventArgs e)
         {
             if (!String.IsNullOrEmpty(textBox_GameTitle.Text))
-                Process.Start("https://en.wikipedia.org/w/index.php?search=" + textBox_GameTitle.Text);
+                Process.Start(new ProcessStartInfo("https://en.wikipedia.org/w/index.php?search=" + textBox_GameTitle.Text) { UseShellExecute = true });
             else
             {
                 CustomDialog dialog = new CustomDialog((string)FindResource("TypeTitleError"), DialogButtons.OK, 404, 216);
@@ -366,7 +366,7 @@ namespace FixManager
         private void button_PcGamingWiki_Click(object sender, RoutedEventArgs e)
         {
             if (!String.IsNullOrEmpty(textBox_GameTitle.Text))
-                Process.Start("https://pcgamingwiki.com/w/index.php?search=" + textBox_GameTitle.Text);
+                Process.Start(new ProcessStartInfo("https://pcgamingwiki.com/w/index.php?search=" + textBox_GameTitle.Text) { UseShellExecute = true });
             else
             {
                 CustomDialog dialog = new CustomDialog((string)FindResource("TypeTitleError"), DialogButtons.OK, 404, 216);
@@ -633,7 +633,7 @@ namespace FixManager
         {
             try
             {
-                System.Diagnostics.Process.Start("http://helixmod.blogspot.com");
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://helixmod.blogspot.com") { UseShellExecute = true });
             }
             catch (Exception ex)
             {
@@ -816,7 +816,7 @@ namespace FixManager
                 var driverPath = DriverUpdate.FindGeforceDriverPathInDriverStore();
                 if (driverPath != null)
                 {
-                    System.Diagnostics.Process.Start(driverPath.FullName);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(driverPath.FullName) { UseShellExecute = true });
                 }
                 else
                 {

@@ -194,7 +194,7 @@ namespace FixManager
 
             try
             {
-               Process.Start(Path.Combine(Directory.GetCurrentDirectory(), "error_log.txt"));
+               Process.Start(new ProcessStartInfo(Path.Combine(Directory.GetCurrentDirectory(), "error_log.txt")) { UseShellExecute = true });
             }
             catch
             {

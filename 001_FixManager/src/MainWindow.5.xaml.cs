@@ -377,14 +377,14 @@ namespace FixManager
 
         private async void button_LocalFolder_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(((FixProfile)collectionView.CurrentItem).FixProfilePath);
+            Process.Start(new ProcessStartInfo(((FixProfile)collectionView.CurrentItem).FixProfilePath) { UseShellExecute = true });
         }
 
         private void button_WebLink_Click(object sender, RoutedEventArgs e)
         {
             string webLink = ((FixProfile)collectionView.CurrentItem).WebLink;
             if (webLink == "") { webLink = "http://helixmod.blogspot.de/"; }
-            Process.Start(webLink);
+            Process.Start(new ProcessStartInfo(webLink) { UseShellExecute = true });
         }
 
         private void button_DeleteDownloads_Click(object sender, RoutedEventArgs e)

@@ -554,14 +554,14 @@ namespace FixManager
             {
                 if ((sender as Label).Name == "label_IniPath01")
                 {
-                    Process.Start(fixProfile.ActiveIniPaths[0]);
+                    Process.Start(new ProcessStartInfo(fixProfile.ActiveIniPaths[0]) { UseShellExecute = true });
                 }
             }
             if (fixProfile.ActiveIniPaths.Count > 1)
             {
                 if ((sender as Label).Name == "label_IniPath02")
                 {
-                    Process.Start(fixProfile.ActiveIniPaths[1]);
+                    Process.Start(new ProcessStartInfo(fixProfile.ActiveIniPaths[1]) { UseShellExecute = true });
                 }
             }
         }

@@ -454,7 +454,7 @@ namespace FixManager
                 string finalReleasesDir = Path.Combine(currDir, @"Releases");
                 if (Directory.Exists(finalReleasesDir))
                 {
-                    Process.Start(finalReleasesDir);
+                    Process.Start(new ProcessStartInfo(finalReleasesDir) { UseShellExecute = true });
                 }
             }
             catch (Exception exc)
@@ -498,7 +498,7 @@ namespace FixManager
                 url = "https://steamdb.info/search/?a=app&q=" + searchText + "&type=1&category=0";
             }
 
-            System.Diagnostics.Process.Start(url);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
         }
 
         private void button_SearchInDb_Click(object sender, RoutedEventArgs e)
@@ -517,7 +517,7 @@ namespace FixManager
                 url = "https://steamdb.info/app/" + steamAppId + "/config/";
             }
 
-            System.Diagnostics.Process.Start(url);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
         }
 
         #endregion
@@ -635,7 +635,7 @@ namespace FixManager
             string imageFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), @"NVStereoscopic3D.IMG");
             if (Directory.Exists(imageFolder))
             {
-                Process.Start(imageFolder);
+                Process.Start(new ProcessStartInfo(imageFolder) { UseShellExecute = true });
             }
             else
             {
@@ -791,7 +791,7 @@ namespace FixManager
 
         private void Hyperlink_MouseLeftButtonDown(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            System.Diagnostics.Process.Start(((System.Windows.Documents.Hyperlink)sender).NavigateUri.ToString());
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(((System.Windows.Documents.Hyperlink)sender).NavigateUri.ToString()) { UseShellExecute = true });
         }
 
         #region RichTextEditor

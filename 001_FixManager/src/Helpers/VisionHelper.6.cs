@@ -290,7 +290,7 @@ namespace FixManager.Helpers
                     var result = dialog.ShowDialog();
                     if (result == true)
                     {
-                        Process.Start("https://java.com/de/download/");
+                        Process.Start(new ProcessStartInfo("https://java.com/de/download/") { UseShellExecute = true });
                     }
                     return false;
                 }
@@ -301,7 +301,7 @@ namespace FixManager.Helpers
                     var result = dialog.ShowDialog();
                     if (result == true)
                     {
-                        Process.Start("http://optifine.net/downloads");
+                        Process.Start(new ProcessStartInfo("http://optifine.net/downloads") { UseShellExecute = true });
                     }
                     return false;
                 }
