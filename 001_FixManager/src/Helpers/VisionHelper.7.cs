@@ -978,9 +978,71 @@ namespace FixManager.Helpers
             return updateCount;
         }
 
+        /// <summary>
+        /// The game list's filter: the title contains the search text, the game is installed when only installed games are listed, and the
+        /// fix matches the fix type filter (its index in comboBox_FixTypeFilter: AllFixTypes, _3dmigoto, Helixmod, OpenGLwrapper, VulkanWrapper,
+        /// NotFixed, VerifiedFixes, UnverifiedFixes, Unity, UE3, UE4, CompatibleToNvidiaDx9, CompatibleToNvidiaDx11, CompatibleToLatestDrivers, VrCompatible)
+        /// </summary>
+        internal static bool isShownByFilter(FixProfile fixProfile, string searchText, bool installedOnly, int fixTypeFilter)
+        {
+            if (!string.IsNullOrEmpty(searchText) && (fixProfile.GameTitle ?? "").IndexOf(searchText, StringComparison.OrdinalIgnoreCase) < 0 || installedOnly && !fixProfile.GameInstalled)
+            {
+                return false;
+            }
+            string[] wrapperFilters = { "_3dmigoto", "Helixmod", "OpenGLwrapper", "VulkanWrapper" };
+            string[] engineFilters = { "Unity", "Unreal Engine 3", "Unreal Engine 4" };
+            Func<int, string, bool> compatibleToLatestDriver = (compatible, driverVersion) => compatible == 1 && (string.IsNullOrEmpty(driverVersion) || driverVersion == "Default");
+            switch (fixTypeFilter)
+            {
+                case 1: case 2: case 3: case 4:
+                    return fixProfile.WrapperType.ToString().StartsWith(wrapperFilters[fixTypeFilter - 1], StringComparison.OrdinalIgnoreCase);
+                case 5:
+                    return fixProfile.DownloadUrls.Count == 0;
+                case 6:
+                    return fixProfile.FixState != FixState.Unknown;
+                case 7:
+                    return fixProfile.FixState == FixState.Unknown;
+                case 8: case 9: case 10:
+                    return (fixProfile.GameEngine ?? "").StartsWith(engineFilters[fixTypeFilter - 8], StringComparison.OrdinalIgnoreCase);
+                case 11:
+                    return fixProfile.CompatibleToNvidiaDx9 == 1;
+                case 12:
+                    return fixProfile.CompatibleToNvidiaDx11 == 1;
+                case 13:
+                    return compatibleToLatestDriver(fixProfile.CompatibleToNvidiaDx9, fixProfile.DriverVersionNvidiaDx9) || compatibleToLatestDriver(fixProfile.CompatibleToNvidiaDx11, fixProfile.DriverVersionNvidiaDx11);
+                case 14:
+                    return fixProfile.CompatibleToVr == 1;
+                default:
+                    return true;
+            }
+        }
+
+        
+
+        /// <summary>
+        /// Writes the Steam data of every fix profile with a Steam App ID into the SteamDB table that the Steam search of the profile editor reads
+        /// </summary>
         public void insertReferenceDataIntoDb()
         {
-            throw new NotImplementedException("issue 11");
+            DBConnect connection = new DBConnect();
+            if (!connection.OpenConnection())
+            {
+                return;
+            }
+            foreach (FixProfile fixProfile in FixProfiles.Where(fixProfile => !string.IsNullOrEmpty(fixProfile.SteamAppId)))
+            {
+                var command = new MySql.Data.MySqlClient.MySqlCommand(
+                    "REPLACE INTO SteamDB (id, gameTitle, relativeExePath, gameLauncherExe, iconUrl, steamInstallDir) " +
+                    "VALUES (@id, @gameTitle, @relativeExePath, @gameLauncherExe, @iconUrl, @steamInstallDir)", connection.connection);
+                command.Parameters.AddWithValue("@id", fixProfile.SteamAppId);
+                command.Parameters.AddWithValue("@gameTitle", fixProfile.GameTitle);
+                command.Parameters.AddWithValue("@relativeExePath", fixProfile.RelFixInstallPath);
+                command.Parameters.AddWithValue("@gameLauncherExe", fixProfile.GameLauncherExe);
+                command.Parameters.AddWithValue("@iconUrl", fixProfile.IconUrl);
+                command.Parameters.AddWithValue("@steamInstallDir", fixProfile.InstallDirName);
+                command.ExecuteNonQuery();
+            }
+            connection.CloseConnection();
         }
     }
 }

@@ -2367,5 +2367,17 @@ namespace FixManager.Properties {
                 this["DatabasePassword"] = value;
             }
         }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string BloggerApiKey {
+            get {
+                return ((string)(this["BloggerApiKey"]));
+            }
+            set {
+                this["BloggerApiKey"] = value;
+            }
+        }
     }
 }
