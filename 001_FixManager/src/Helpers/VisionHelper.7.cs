@@ -329,6 +329,10 @@ namespace FixManager.Helpers
             detectAdditionalExeInGameDirectory(fixProfile);
             detect3dFixInGameDirectory(fixProfile);
             setDetailedUnityVersion(fixProfile);
+            if (string.Equals(fixProfile.CleanedGameTitle, "minecraft", StringComparison.OrdinalIgnoreCase))
+            {
+                detectMinecraftGame(fixProfile);
+            }
             setFixStatus(fixProfile);
             setConfigIniPaths(fixProfile);
         }
@@ -766,6 +770,10 @@ namespace FixManager.Helpers
         {
             string sourcePath = wrapperFolder == null ? getCorrectFixFolderForInstall(fixProfile) : getToolsWrapperPath(wrapperFolder);
             string targetPath = wrapperFolder == null || !File.Exists(fixProfile.GameLauncherPath) ? fixProfile.FixInstallPath : Path.GetDirectoryName(fixProfile.GameLauncherPath);
+            if (string.Equals(fixProfile.CleanedGameTitle, "minecraft", StringComparison.OrdinalIgnoreCase) && !installMinecraftFix(fixProfile, ref sourcePath))
+            {
+                return;
+            }
             if (!Directory.Exists(sourcePath) || string.IsNullOrEmpty(targetPath))
             {
                 showErrorLabel("InstallationFailed", fixProfile);
