@@ -1796,10 +1796,12 @@ namespace FixManager
             topLeft.VerticalAlignment = topRight.VerticalAlignment = VerticalAlignment.Top;
             bottomLeft.VerticalAlignment = bottomRight.VerticalAlignment = VerticalAlignment.Bottom;
             topLeft.Height = topRight.Height = bottomLeft.Height = bottomRight.Height = handleSize;
-            addChildren(ResizeHandleTop, false, top);
-            addChildren(ResizeHandleBottom, false, bottom);
-            addChildren(ResizeHandlesLeft, false, left, topLeft, bottomLeft);
-            addChildren(ResizeHandlesRight, false, right, topRight, bottomRight);
+            ResizeHandleTop.Children.Add(top);
+            ResizeHandleBottom.Children.Add(bottom);
+            foreach (Rectangle handle in new[] { left, topLeft, bottomLeft })
+                ResizeHandlesLeft.Children.Add(handle);
+            foreach (Rectangle handle in new[] { right, topRight, bottomRight })
+                ResizeHandlesRight.Children.Add(handle);
 
             Title = "3D Fix Manager";
             ProgramLabel.Content = Title;
@@ -1831,9 +1833,9 @@ namespace FixManager
             gridSplitter.Width = 5;
             gridSplitter.HorizontalAlignment = HorizontalAlignment.Stretch;
             var columns = new Grid();
-            columns.ColumnDefinitions.Add(Column_Left_Side);
             Content.Background = SystemColors.WindowBrush;
             Content.Child = addChildren(columns, true, Left_Column, gridSplitter, Right_Column);
+            columns.ColumnDefinitions[0] = Column_Left_Side;
             columns.ColumnDefinitions[1].Width = GridLength.Auto;
 
             var root = new Grid();
