@@ -138,6 +138,7 @@ namespace FixManager
                return;
             };
             ListBox_Games.ItemsSource = visionHelper.GetFixProfilesData();
+            collectionView.Refresh();
             helix = new Helix();
             helixOld = new HelixOld();
             migoto = new Migoto();
@@ -186,6 +187,19 @@ namespace FixManager
             isAppStartCompleted = true;
             Settings.Default.FirstAppStart = false;
             ListBox_Games.SelectionChanged += ListBox_Games_SelectionChanged;
+
+            if (Settings.Default.AutoUpdate)
+            {
+               try
+               {
+                  if (await updateProgram())
+                     await updateFixes(false);
+               }
+               catch (Exception exception)
+               {
+                  VisionHelper.LogError(exception);
+               }
+            }
          }
          catch (Exception exception)
          {

@@ -305,7 +305,14 @@ namespace FixManager.Helpers
 
             foreach (FixProfile fixProfile in FixProfiles)
             {
-                setFixProfileData(fixProfile);
+                try
+                {
+                    setFixProfileData(fixProfile);
+                }
+                catch (Exception e)
+                {
+                    LogError(e);
+                }
             }
 
             return FixProfiles;
