@@ -430,7 +430,7 @@ namespace FixManager
                     }
                     try
                     {
-                        visionHelper.continueWithFixInstall = true;
+                        visionHelper.continueWithFixInstall = game.GameInstalled;
                         visionHelper.startGameAfterDownload = false;
                         visionHelper.forceFixDownload = (game.AltDownloadUrls.Count > 0);
                         visionHelper.showBackupDialog = true;

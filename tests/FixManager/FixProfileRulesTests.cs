@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using FixManager.Helpers;
 using FixManager.Model;
@@ -98,6 +99,33 @@ namespace Tests.FixManager
                 Assert.Equal("m2", fixProfile.ModifyValuesForGameIni02);
                 Assert.Null(fixProfile.DefaultValuesForGameIni03);
                 Assert.Equal("m3", fixProfile.ModifyValuesForGameIni03);
+            }
+        }
+
+        [Fact]
+        public void setFixStatus_FixInstalledOnlyWhenTheGameFolderHoldsTheWrapperDll()
+        {
+            using (var files = new TestFiles())
+            {
+                var visionHelper = TestFiles.WithoutConstructor<VisionHelper>();
+                visionHelper.relExtractionPath = "extracted";
+                visionHelper.knownHelixmodVersions = new List<WrapperInfo>();
+                visionHelper.initializeKnownHelixmodVersions();
+                string gameFolder = Path.Combine(files.Folder, "game");
+                Directory.CreateDirectory(gameFolder);
+                // WrapperType as info.ini holds it after an earlier install
+                var fixProfile = new FixProfile { FixProfilePath = files.Folder, GameInstalled = true, WrapperType = WrapperType.Helixmod_DX9_new };
+                fixProfile.WrapperPaths.Add(gameFolder);
+
+                visionHelper.detect3dFixInGameDirectory(fixProfile);
+                visionHelper.setFixStatus(fixProfile);
+                Assert.False(fixProfile.FixInstalled);
+
+                files.Write(Path.Combine("game", "d3d9.dll"), new string('x', 88064));
+                visionHelper.detect3dFixInGameDirectory(fixProfile);
+                visionHelper.setFixStatus(fixProfile);
+                Assert.True(fixProfile.FixInstalled);
+                Assert.Equal(WrapperType.Helixmod_DX9_old, fixProfile.WrapperType);
             }
         }
     }

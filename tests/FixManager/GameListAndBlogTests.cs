@@ -68,6 +68,13 @@ namespace Tests.FixManager
         }
 
         [Fact]
+        public void ConvertFixStateInfoToXamlInlines_ShowsTheStoredNewLinesAsLineBreaks()
+        {
+            Assert.Equal("Needs the <Bold>DX11</Bold> exe.<LineBreak />Disable the in-game overlay.",
+                XamlHelper.ConvertFixStateInfoToXamlInlines(@"Needs the <b>DX11</b> exe.\nDisable the in-game overlay."));
+        }
+
+        [Fact]
         public void getGoogleBloggerApiPath_AsksForTheBlogOfABlogspotPostOnly()
         {
             Assert.Equal("https://www.googleapis.com/blogger/v3/blogs/byurl?url=http%3A%2F%2Fhelixmod.blogspot.com%2F2018%2F09%2Funity-universal-fix.html",

@@ -628,7 +628,10 @@ namespace FixManager.Helpers
                 myWindow.label_Success.SetResourceReference(ContentControl.ContentProperty, resourceKey);
                 myWindow.label_IniSuccess.SetResourceReference(ContentControl.ContentProperty, resourceKey);
                 myWindow.StackPanel_DownloadIni.Visibility = Visibility.Collapsed;
-                myWindow.buttonFix.SetResourceReference(ContentControl.ContentProperty, "InstallFix");
+                if (!fixProfile.FixInstalled && fixProfile.DownloadUrls.Count > 0)
+                {
+                    myWindow.buttonFix.SetResourceReference(ContentControl.ContentProperty, "InstallFix");
+                }
                 myWindow.button_DeleteDownloads.IsEnabled = true;
 
             }

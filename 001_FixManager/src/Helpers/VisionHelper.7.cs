@@ -348,7 +348,8 @@ namespace FixManager.Helpers
         {
             fixProfile.FixDownloaded = isFixDownloaded(fixProfile);
             fixProfile.FixExtracted = isFixExtracted(fixProfile);
-            fixProfile.FixInstalled = isFixInstalled(fixProfile);
+            // FixInstalled holds what detect3dFixInGameDirectory found: the wrapper dll in the game folder
+            fixProfile.FixInstalled = fixProfile.FixInstalled && isFixInstalled(fixProfile);
         }
 
         public bool isAnyGameInstalled()
@@ -586,8 +587,8 @@ namespace FixManager.Helpers
                 { "relativeGameIniPath", fixProfile.RelGameIniPath },
                 { "relativeGameIniPath02", fixProfile.RelGameIniPath02 },
                 { "relativeGameIniPath03", fixProfile.RelGameIniPath03 },
-                { "relativeWrapperPath_01", fixProfile.RelWrapperPaths.ElementAtOrDefault(0) },
-                { "relativeWrapperPath_02", fixProfile.RelWrapperPaths.ElementAtOrDefault(1) }
+                { "relativeWrapperPath_01", fixProfile.RelWrapperPaths.ElementAtOrDefault(1) },
+                { "relativeWrapperPath_02", fixProfile.RelWrapperPaths.ElementAtOrDefault(0) }
             };
             var downloadLinks = new Dictionary<string, string>
             {
@@ -736,6 +737,10 @@ namespace FixManager.Helpers
         private void saveIconInProfileFolder(FixProfile fixProfile, string sourcePath)
         {
             string extension = Path.GetExtension(sourcePath).ToLower();
+            if (extension == ".jpeg")
+            {
+                extension = ".jpg";
+            }
             foreach (string oldIcon in Directory.GetFiles(fixProfile.FixProfilePath, "icon.*"))
             {
                 if (!string.Equals(oldIcon, sourcePath, StringComparison.OrdinalIgnoreCase))
@@ -775,44 +780,52 @@ namespace FixManager.Helpers
         /// </summary>
         public void installFix(FixProfile fixProfile, string wrapperFolder = null)
         {
-            string sourcePath = wrapperFolder == null ? getCorrectFixFolderForInstall(fixProfile) : getToolsWrapperPath(wrapperFolder);
-            string targetPath = wrapperFolder == null || !File.Exists(fixProfile.GameLauncherPath) ? fixProfile.FixInstallPath : Path.GetDirectoryName(fixProfile.GameLauncherPath);
-            if (string.Equals(fixProfile.CleanedGameTitle, "minecraft", StringComparison.OrdinalIgnoreCase) && !installMinecraftFix(fixProfile, ref sourcePath))
+            try
             {
-                return;
+                string sourcePath = wrapperFolder == null ? getCorrectFixFolderForInstall(fixProfile) : getToolsWrapperPath(wrapperFolder);
+                string targetPath = wrapperFolder == null || !File.Exists(fixProfile.GameLauncherPath) ? fixProfile.FixInstallPath : Path.GetDirectoryName(fixProfile.GameLauncherPath);
+                if (string.Equals(fixProfile.CleanedGameTitle, "minecraft", StringComparison.OrdinalIgnoreCase) && !installMinecraftFix(fixProfile, ref sourcePath))
+                {
+                    return;
+                }
+                if (!Directory.Exists(sourcePath) || string.IsNullOrEmpty(targetPath))
+                {
+                    showErrorLabel("InstallationFailed", fixProfile);
+                    return;
+                }
+
+                ProgramUpdate.DirectoryCopy(sourcePath, targetPath, true, "", "");
+
+                string wrapperIniPath = dirSearch(new DirectoryInfo(sourcePath), "^(DX9Settings|DX11Settings|d3dx|3DVisionWrapper|Vk3DVision)\\.ini$", SearchOption.AllDirectories, new List<FileInfo>(), 0, 4).FirstOrDefault()?.FullName;
+                if (wrapperIniPath != null)
+                {
+                    Directory.CreateDirectory(Path.Combine(fixProfile.FixProfilePath, relIniPath));
+                    File.Copy(wrapperIniPath, Path.Combine(fixProfile.FixProfilePath, relIniPath, Path.GetFileName(wrapperIniPath)), true);
+                }
+
+                setFixProfileData(fixProfile);
+
+                // the user's saved changes of the fix settings come back with the fix
+                if (File.Exists(fixProfile.CustomIniPath) && fixProfile.FixInstalled && fixProfile.ActiveIniPaths.Count > 0 && !fixProfile.ActiveIniPaths[0].Equals(fixProfile.CustomIniPath) &&
+                    (!showBackupDialog || new CustomDialog((string)myWindow.FindResource("RestoreCustomIni"), DialogButtons.YesNo, 404, 216).ShowDialog() == true))
+                {
+                    File.Copy(fixProfile.CustomIniPath, fixProfile.ActiveIniPaths[0], true);
+                }
+
+                if (show3dMigotoUpdateDialog && fixProfile.Allow3dMigotoUpdate == 1 && is3DMigotoUpdateAvailable(fixProfile) &&
+                    new CustomDialog(myWindow.FindResource("UpdateMigoto") + fixProfile.WrapperVersion + "\n" + myWindow.FindResource("LatestVersion") + getLatest3dMigotoVersionNumber(), DialogButtons.YesNo) { Width = 450, Height = 230 }.ShowDialog() == true)
+                {
+                    updateInstalledMigotoFiles(fixProfile);
+                }
+
+                myWindow.setTabInstallation();
+                showSuccessLabel(fixProfile.FixInstalled ? "InstallFixCompleted" : "InstallationFailed", fixProfile);
             }
-            if (!Directory.Exists(sourcePath) || string.IsNullOrEmpty(targetPath))
+            catch (Exception e)
             {
+                LogError(e);
                 showErrorLabel("InstallationFailed", fixProfile);
-                return;
             }
-
-            ProgramUpdate.DirectoryCopy(sourcePath, targetPath, true, "", "");
-
-            string wrapperIniPath = dirSearch(new DirectoryInfo(sourcePath), "^(DX9Settings|DX11Settings|d3dx|3DVisionWrapper|Vk3DVision)\\.ini$", SearchOption.AllDirectories, new List<FileInfo>(), 0, 4).FirstOrDefault()?.FullName;
-            if (wrapperIniPath != null)
-            {
-                Directory.CreateDirectory(Path.Combine(fixProfile.FixProfilePath, relIniPath));
-                File.Copy(wrapperIniPath, Path.Combine(fixProfile.FixProfilePath, relIniPath, Path.GetFileName(wrapperIniPath)), true);
-            }
-
-            setFixProfileData(fixProfile);
-
-            // the user's saved changes of the fix settings come back with the fix
-            if (File.Exists(fixProfile.CustomIniPath) && fixProfile.FixInstalled && fixProfile.ActiveIniPaths.Count > 0 && !fixProfile.ActiveIniPaths[0].Equals(fixProfile.CustomIniPath) &&
-                (!showBackupDialog || new CustomDialog((string)myWindow.FindResource("RestoreCustomIni"), DialogButtons.YesNo, 404, 216).ShowDialog() == true))
-            {
-                File.Copy(fixProfile.CustomIniPath, fixProfile.ActiveIniPaths[0], true);
-            }
-
-            if (show3dMigotoUpdateDialog && fixProfile.Allow3dMigotoUpdate == 1 && is3DMigotoUpdateAvailable(fixProfile) &&
-                new CustomDialog(myWindow.FindResource("UpdateMigoto") + fixProfile.WrapperVersion + "\n" + myWindow.FindResource("LatestVersion") + getLatest3dMigotoVersionNumber(), DialogButtons.YesNo) { Width = 450, Height = 230 }.ShowDialog() == true)
-            {
-                updateInstalledMigotoFiles(fixProfile);
-            }
-
-            myWindow.setTabInstallation();
-            showSuccessLabel(fixProfile.FixInstalled ? "InstallFixCompleted" : "InstallationFailed", fixProfile);
         }
 
         /// <summary>

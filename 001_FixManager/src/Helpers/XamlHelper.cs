@@ -36,13 +36,21 @@ namespace FixManager.Helpers
         /// </summary>
         public static UIElement ConvertFixStateInfoToXamlToolTip(string fixStateInfo, bool asToolTip = true)
         {
-            var textBlock = (TextBlock)XamlReader.Parse("<TextBlock xmlns=\"" + FlowDocumentNamespace + "\">" + string.Join("<LineBreak />", ConvertHtmlToXamlParagraphs(fixStateInfo, new List<string>())) + "</TextBlock>");
+            var textBlock = (TextBlock)XamlReader.Parse("<TextBlock xmlns=\"" + FlowDocumentNamespace + "\">" + ConvertFixStateInfoToXamlInlines(fixStateInfo) + "</TextBlock>");
             textBlock.TextWrapping = TextWrapping.Wrap;
             if (asToolTip)
                 textBlock.MaxWidth = 400;
             else
                 textBlock.Margin = new Thickness(5);
             return textBlock;
+        }
+
+        /// <summary>
+        /// The fix state info as the content of a text block: it is stored with escaped new lines (\n), which are its line breaks
+        /// </summary>
+        internal static string ConvertFixStateInfoToXamlInlines(string fixStateInfo)
+        {
+            return string.Join("<LineBreak />", ConvertHtmlToXamlParagraphs((fixStateInfo ?? "").Replace(@"\n", "<br>"), new List<string>()));
         }
 
         /// <summary>
