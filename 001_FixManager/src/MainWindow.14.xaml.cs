@@ -292,9 +292,26 @@ namespace FixManager
                      if (lastStartedFixProfile != null)
                      {
                         DisplayProfile displayProfile = DisplayProfiles.getDisplayProfiles()[Settings.Default.ActiveDisplayProfile];
-                        SetFramerateLimit(lastStartedFixProfile, PlayMode.Stereo3D, displayProfile);
+                        Application.Current.Dispatcher.Invoke(new Action(() => SetFramerateLimit(lastStartedFixProfile, PlayMode.Stereo3D, displayProfile)));
                         VisionHelper.SaveCustomStereoSettingsToFile(lastStartedFixProfile);
                         visionHelper.Transform3dmigotoFixToRawWrapper(false, lastStartedFixProfile);
+                     }
+
+                     // undo what the 3D start changed (3D itself is turned off below)
+                     if (LastStartedPlayMode == PlayMode.VR || LastStartedPlayMode == PlayMode.Stereo3D)
+                     {
+                        StereoHelper.SetDepthHack();
+                        StereoHelper.OverrideIrOutputMode();
+                        if (ProgramSettings.Stereo3dState.SpecialK2dDepthHackEnabled)
+                           StereoHelper.ModifySpecialK2dDiveModeConfig();
+
+                        StereoHelper.Set3dDisplayType(false);
+                        StereoHelper.RunRestoreGamingModeBat();
+
+                        if (ProgramSettings.Stereo3dState.GlobalDriverHackEnabled)
+                        {
+                           FixManager.Update.DriverUpdate.SetStereoActiveInWinDriverStore(1, out var error);
+                        }
                      }
 
                      if (Settings.Default.ActiveDisplayProfile == 3)

@@ -327,8 +327,11 @@ namespace FixManager.Helpers
         {
             await Task.Run(() => NvApi.StartProcess(ProgramSettings.Stereo3dState.StereoEnabled ? "disableStereo3d" : "enableStereo3d"));
             await ProgramSettings.Stereo3dState.RefreshAsync();
-            MainWindow.toggleButton_EnableNvidia3D.IsChecked = ProgramSettings.Stereo3dState.StereoEnabled;
-            MainWindow.TranslateTrayIconTexts();
+            Application.Current.Dispatcher.Invoke(new Action(() =>
+            {
+                MainWindow.toggleButton_EnableNvidia3D.IsChecked = ProgramSettings.Stereo3dState.StereoEnabled;
+                MainWindow.TranslateTrayIconTexts();
+            }));
         }
 
         #endregion

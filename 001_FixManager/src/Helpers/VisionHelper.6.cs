@@ -71,6 +71,7 @@ namespace FixManager.Helpers
 
                     Process proc = new Process();
                     proc.StartInfo.FileName = exePath;
+                    proc.StartInfo.UseShellExecute = true;
 
                     // Pass game launcher .exe as argument to the tool if it is specified in the Game.ini file
                     if (fixProfile.PassGameExeToTool && fixProfile.GameStartMethod != 2)

@@ -2071,6 +2071,18 @@ namespace FixManager.Properties {
 
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool ShowProfileSelectionOnGameStart {
+            get {
+                return ((bool)(this["ShowProfileSelectionOnGameStart"]));
+            }
+            set {
+                this["ShowProfileSelectionOnGameStart"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool ShowProfileSelectionOnStartup {
             get {
