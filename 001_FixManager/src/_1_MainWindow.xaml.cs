@@ -536,7 +536,7 @@ namespace FixManager
 
             // Real Key
             string realKeyName = "";
-            string realKeyHexCode = "";
+            string realKeyHexCode = "00";
             Key realKey = KeyHelper.GetRealKey(e);
             if (realKey != Key.LeftCtrl &&
                 realKey != Key.RightCtrl &&
@@ -568,7 +568,7 @@ namespace FixManager
             textBox.Text = hotKeyname;
 
             // Update Hotkeys and textboxes
-            textBox.Tag = KeyHelper.HexToDecimal(modifierHexKey + realKeyHexCode);
+            textBox.Tag = (uint)KeyHelper.HexToDecimal(modifierHexKey + realKeyHexCode);
         }
 
 
@@ -578,7 +578,7 @@ namespace FixManager
             if (!KeyHelper.isKeyCombinationValid(textBox.Text))
             {
                 textBox.Text = "None";
-                textBox.Tag = 0;
+                textBox.Tag = 0u;
                 System.Windows.Data.BindingExpression be = textBox.GetBindingExpression(TextBox.TagProperty);
                 if (be != null)
                 {
@@ -590,7 +590,7 @@ namespace FixManager
                 var showErrorDialog = new CustomDialog(FindResource("DuplicateKeyError").ToString(), DialogButtons.OK);
                 showErrorDialog.ShowDialog();
                 textBox.Text = "None";
-                textBox.Tag = 0;
+                textBox.Tag = 0u;
                 System.Windows.Data.BindingExpression be = textBox.GetBindingExpression(TextBox.TagProperty);
                 if (be != null)
                 {

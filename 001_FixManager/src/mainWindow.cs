@@ -11,6 +11,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using FixManager.Properties;
 using FixManager.ValueConverter;
+using FixManager.Wrapper.Cmu;
 using xamlSpinnersWPF;
 
 namespace FixManager
@@ -1979,31 +1980,109 @@ namespace FixManager
                 textBox_StereoSeparationAdjustLess, textBox_StereoSeparationAdjustMore, textBox_StereoToggle, textBox_StereoToggleMode,
                 textBox_ToggleLaserSight, textBox_ToggleMemo, textBox_WriteConfig
             })
+            {
                 textBox.SetBinding(FrameworkElement.TagProperty, new Binding("KeyValue") { Mode = BindingMode.TwoWay });
+                textBox.SetBinding(TextBox.TextProperty, new Binding("KeyValue") { Mode = BindingMode.TwoWay, Converter = new StereoHotkeyConverter() });
+            }
 
+            // settings controls whose names don't end in their setting's name
+            var settingNames = new Dictionary<string, string>
+            {
+                { nameof(checkBox_InstallProfilesSilently), nameof(Settings.SilentProfileInstall) },
+                { nameof(checkBox_EnableSearchPaths), nameof(Settings.SearchPathsEnabled) },
+                { nameof(checkBox_Install3dFixesFromCache), nameof(Settings.ReinstallFixFromCache) },
+                { nameof(checkBox_AutoUpdates), nameof(Settings.AutoUpdate) },
+                { nameof(checkBox_ShowCmuWarning1), nameof(Settings.ShowImportantFixInfo) },
+                { nameof(checkBox_Global2dProfile), nameof(Settings.InstallGlobal2dProfile) },
+                { nameof(checkBox_Global3dProfile), nameof(Settings.InstallGlobal3dProfile) },
+                { nameof(checkBox_Disable3dOnClosing), nameof(Settings.Disable3dModeOnClosing) },
+                { nameof(checkBox_Disable3dOnGameClosing), nameof(Settings.Disable3dModeOnGameClosing) },
+                { nameof(checkBox_MonitorSize), nameof(Settings.MonitorSizeOverrideEnabled) },
+                { nameof(checkBox_ScreenSize), nameof(Settings.ScreenSizeOverrideEnabled) },
+                { nameof(checkBox_TvSize), nameof(Settings.TvSizeOverrideEnabled) },
+                { nameof(checkBox_VrSize), nameof(Settings.VrScreenSizeOverrideEnabled) },
+                { nameof(slider_VrSize), nameof(Settings.VrScreenSize) },
+                { nameof(textBox_VrSize), nameof(Settings.VrScreenSize) },
+                { nameof(comboBox_DisplayProfiles), nameof(Settings.ActiveDisplayProfile) }
+            };
             foreach (FieldInfo field in typeof(MainWindow).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                PropertyInfo setting = typeof(Settings).GetProperty(field.Name.Substring(field.Name.IndexOf('_') + 1));
+                string name = field.Name.Substring(field.Name.IndexOf('_') + 1);
+                if (settingNames.ContainsKey(field.Name))
+                    name = settingNames[field.Name];
                 object control = field.GetValue(this);
+                PropertyInfo setting = getSetting(name);
+                // checkBox_X switches the setting XEnabled, checkBox_X2D DrsX2Denabled and comboBox_X2D chooses DrsX2D
+                if (control is CheckBox && (setting == null || setting.PropertyType != typeof(bool)))
+                    setting = getSetting(name + "Enabled") ?? getSetting("Drs" + name + "enabled");
+                else if (setting == null)
+                    setting = getSetting("Drs" + name);
                 if (setting == null)
                     continue;
-                var binding = new Binding(setting.Name) { Source = Settings.Default, Mode = BindingMode.TwoWay };
-                if (control is CheckBox checkBox && setting.PropertyType == typeof(bool))
-                    checkBox.SetBinding(ToggleButton.IsCheckedProperty, binding);
-                else if (control is Slider slider && setting.PropertyType == typeof(double))
-                    slider.SetBinding(RangeBase.ValueProperty, binding);
-                else if (control is TextBox textBox)
-                    textBox.SetBinding(TextBox.TextProperty, binding);
-                else if (control is ComboBox comboBox && (setting.PropertyType == typeof(int) || setting.PropertyType == typeof(bool)))
-                {
-                    binding.Converter = setting.PropertyType == typeof(bool) ? new BoolConverter() : null;
-                    comboBox.SetBinding(Selector.SelectedIndexProperty, binding);
-                }
-                else if (control is ComboBox editableComboBox)
-                {
-                    editableComboBox.IsEditable = true;
-                    editableComboBox.SetBinding(ComboBox.TextProperty, binding);
-                }
+                bindControl(control, setting.PropertyType, new Binding(setting.Name) { Source = Settings.Default, Mode = BindingMode.TwoWay });
+            }
+
+            comboBox_XboxButtons.DisplayMemberPath = "Name";
+
+            // Hotkeys tab, CMU: the hotkey the combo shows (the current one of cmu.HotkeysView), and the general section (the panel's DataContext)
+            comboBox_CmuHotkeys.DisplayMemberPath = "FriendlyKeyName";
+            comboBox_CmuHotkeys.IsSynchronizedWithCurrentItem = true;
+            var cmuHotkeyMembers = new Dictionary<object, string>
+            {
+                { textBox_CmuKey, nameof(CmuHotkey.VirtualKey) },
+                { comboBox_CmuKeyTypes, nameof(CmuHotkey.Type) },
+                { textBox_CmuKeyInfo, nameof(CmuHotkey.KeyInfo) },
+                { slider_CmuDepthMultiplier, nameof(CmuHotkey.SeparationFactor) },
+                { textBox_CmuDepthMultiplier, nameof(CmuHotkey.SeparationFactor) },
+                { slider_CmuConvergence, nameof(CmuHotkey.ConvergenceValue) },
+                { textBox_CmuConvergence, nameof(CmuHotkey.ConvergenceValue) }
+            };
+            foreach (var member in cmuHotkeyMembers)
+                bindControl(member.Key, typeof(CmuHotkey).GetProperty(member.Value).PropertyType,
+                    new Binding("SelectedItem." + member.Value) { Source = comboBox_CmuHotkeys, Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            var cmuGeneralMembers = new Dictionary<object, string>
+            {
+                { textBox_CmuKeyInfo1, nameof(GeneralSection.GameExecutable) },
+                { checkBox_CmuAutoUpdate, nameof(GeneralSection.AutoStart) },
+                { slider_CmuDelay, nameof(GeneralSection.AutoStartDelay) },
+                { textBox_CmuDelay, nameof(GeneralSection.AutoStartDelay) },
+                { checkBox_CmuUpdateDriver, nameof(GeneralSection._2DDEnableUpdates) },
+                { comboBox_CmuStereoTexture, nameof(GeneralSection.StereoTexture) },
+                { comboBox_Cmu2DDHUDSettings, nameof(GeneralSection._2DDHUDSettings) },
+                { slider_Cmu2DDConvergence, nameof(GeneralSection._2DDConvergence) },
+                { textBox_Cmu2DDConvergence, nameof(GeneralSection._2DDConvergence) },
+                { textBox_Cmu2DDNotes, nameof(GeneralSection._2DD_Notes) }
+            };
+            foreach (var member in cmuGeneralMembers)
+                bindControl(member.Key, typeof(GeneralSection).GetProperty(member.Value).PropertyType,
+                    new Binding("DataContext." + member.Value) { Source = WrapPanel_CmuGeneralSettings, Mode = BindingMode.TwoWay });
+        }
+
+        private static PropertyInfo getSetting(string name)
+        {
+            return typeof(Settings).GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase);
+        }
+
+        /// <summary>
+        /// Binds the value a control shows to a property: check box, slider, text box, combo box by index (int, bool) or by text
+        /// </summary>
+        private static void bindControl(object control, Type propertyType, Binding binding)
+        {
+            if (control is CheckBox checkBox && propertyType == typeof(bool))
+                checkBox.SetBinding(ToggleButton.IsCheckedProperty, binding);
+            else if (control is Slider slider)
+                slider.SetBinding(RangeBase.ValueProperty, binding);
+            else if (control is TextBox textBox)
+                textBox.SetBinding(TextBox.TextProperty, binding);
+            else if (control is ComboBox comboBox && (propertyType == typeof(int) || propertyType == typeof(bool)))
+            {
+                binding.Converter = propertyType == typeof(bool) ? new BoolConverter() : null;
+                comboBox.SetBinding(Selector.SelectedIndexProperty, binding);
+            }
+            else if (control is ComboBox editableComboBox)
+            {
+                editableComboBox.IsEditable = true;
+                editableComboBox.SetBinding(ComboBox.TextProperty, binding);
             }
         }
 

@@ -30,7 +30,7 @@ namespace FixManager.Wrapper.Cmu
 		public string VirtualKey
 		{
 			get { return KeyConverter.ConvertToKeySymbolName(GetValue(KeyComponent.VirtualKey)); }
-			set { SetValue(value, KeyComponent.VirtualKey); OnPropertyChanged(nameof(VirtualKey)); }
+			set { SetValue(KeyConverter.ConvertToKeySymbolName(value), KeyComponent.VirtualKey); OnPropertyChanged(nameof(VirtualKey)); }
 		}
 
 		/// <summary>
