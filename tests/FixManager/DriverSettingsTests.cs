@@ -3,6 +3,7 @@ using System.Linq;
 using System.Xml.Linq;
 using FixManager.Helpers;
 using FixManager.Model;
+using FixManager.Update;
 using IniParser;
 using Xunit;
 
@@ -55,6 +56,13 @@ namespace Tests.FixManager
                 Rtss.SetFramerateLimit(60, new FixProfile { GameLauncherExe = "Other.exe" });
                 Assert.Equal("60", parser.ReadFile(globalProfile)["Framerate"]["Limit"]);
             }
+        }
+
+        [Fact]
+        public void GeforceDriverFileName_NamesWindows11FromThe471DriversOn()
+        {
+            Assert.Equal("425.31-desktop-win10-64bit-international-whql.exe", DriverUpdate.GetGeforceDriverFileName(42531, false));
+            Assert.Equal("581.57-desktop-win10-win11-64bit-international-dch-whql.exe", DriverUpdate.GetGeforceDriverFileName(58157, true));
         }
     }
 }

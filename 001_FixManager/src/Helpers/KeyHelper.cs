@@ -154,7 +154,7 @@ namespace FixManager.Helpers
         }
 
         /// <summary>
-        /// A 3DMigoto key name ("VK_F7", "no_modifiers VK_F7", "K") as WPF key name; Xbox names ("XB_A") stay as they are
+        /// A 3DMigoto key name ("VK_F7", "no_modifiers VK_F7", "K", "F7", "0x76") as WPF key name; Xbox names ("XB_A") stay as they are
         /// </summary>
         public static string GetWpfKeyNameFromVirtualKeyName(string virtualKeyName)
         {
@@ -163,11 +163,13 @@ namespace FixManager.Helpers
             string symbolName = virtualKeyName.Trim().Split(' ').Last();
             if (symbolName.StartsWith("XB_", StringComparison.OrdinalIgnoreCase))
                 return symbolName;
+            if (symbolName.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+                return GetWpfKeyNameFromVirtualKeyCode(symbolName);
 
             VirtualKey virtualKey;
             if (symbolName.Length == 1 && char.IsDigit(symbolName[0]))
                 symbolName = "D" + symbolName;
-            if (!Enum.TryParse(symbolName.ToUpper(), out virtualKey) && !Enum.TryParse(symbolName, true, out virtualKey))
+            if (!Enum.TryParse(symbolName.ToUpper(), out virtualKey) && !Enum.TryParse(symbolName, true, out virtualKey) && !Enum.TryParse("VK_" + symbolName, true, out virtualKey))
                 return "";
             return GetWpfKeyName(virtualKey);
         }

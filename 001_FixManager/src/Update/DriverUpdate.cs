@@ -206,6 +206,15 @@ namespace FixManager.Update
         }
 
         /// <summary>
+        /// NVIDIA's file name of the desktop driver of that version: the drivers from 471.xx on, which came with Windows 11, name both Windows versions
+        /// </summary>
+        public static string GetGeforceDriverFileName(uint driverVersion, bool dch)
+        {
+            string windowsVersions = driverVersion >= 47100 ? "win10-win11" : "win10";
+            return ConvertDriverVersionToFriendlyName(driverVersion) + "-desktop-" + windowsVersions + "-64bit-international-" + (dch ? "dch-" : "") + "whql.exe";
+        }
+
+        /// <summary>
         /// Downloads the GeForce driver of that version from NVIDIA and installs it silently; Windows Update then may not replace it
         /// </summary>
         public static async Task DownloadAndInstallGeforceDrivers(uint driverVersion, bool cleanInstall)
@@ -213,7 +222,7 @@ namespace FixManager.Update
             try
             {
                 string version = ConvertDriverVersionToFriendlyName(driverVersion);
-                string fileName = version + "-desktop-win10-win11-64bit-international-" + (IsDchDriverInstalled() ? "dch-" : "") + "whql.exe";
+                string fileName = GetGeforceDriverFileName(driverVersion, IsDchDriverInstalled());
                 string installerPath = Path.Combine(driverDownloadPath, fileName);
                 Directory.CreateDirectory(driverDownloadPath);
 
