@@ -1981,6 +1981,8 @@ namespace FixManager
                 textBox_ToggleLaserSight, textBox_ToggleMemo, textBox_WriteConfig
             })
             {
+                // the key is captured by the KeyDown handler, not typed
+                textBox.IsReadOnly = true;
                 textBox.SetBinding(FrameworkElement.TagProperty, new Binding("KeyValue") { Mode = BindingMode.TwoWay });
                 textBox.SetBinding(TextBox.TextProperty, new Binding("KeyValue") { Mode = BindingMode.TwoWay, Converter = new StereoHotkeyConverter() });
             }
@@ -2027,6 +2029,7 @@ namespace FixManager
             // Hotkeys tab, CMU: the hotkey the combo shows (the current one of cmu.HotkeysView), and the general section (the panel's DataContext)
             comboBox_CmuHotkeys.DisplayMemberPath = "FriendlyKeyName";
             comboBox_CmuHotkeys.IsSynchronizedWithCurrentItem = true;
+            textBox_CmuKey.IsReadOnly = true;
             var cmuHotkeyMembers = new Dictionary<object, string>
             {
                 { textBox_CmuKey, nameof(CmuHotkey.VirtualKey) },
