@@ -137,8 +137,15 @@ namespace FixManager
                Label_CountFilteredGames.Content = $"({collectionView.Count})";
                return;
             };
+            // the first start has no cache yet: it matches the games as Refresh does and writes the cache
+            ProgramSettings.IsAppStart = !Settings.Default.FirstAppStart;
             ListBox_Games.ItemsSource = visionHelper.GetFixProfilesData();
+            if (Settings.Default.FirstAppStart && Settings.Default.EnableCachedPaths)
+            {
+               visionHelper.addCacheInfoToIniFiles();
+            }
             collectionView.Refresh();
+            collectionView.MoveCurrentToFirst();
             helix = new Helix();
             helixOld = new HelixOld();
             migoto = new Migoto();
