@@ -807,6 +807,7 @@ namespace FixManager
             }
 
             ProgramSettings.Stereo3dState.Refresh();
+            toggleButton_EnableGeforceDllHack.IsChecked = ProgramSettings.Stereo3dState.GlobalDriverHackEnabled;
         }
 
         private void OpenDriverStore_Click(object sender, RoutedEventArgs e)

@@ -181,6 +181,8 @@ namespace FixManager
             ProgramSettings.IsAppStart = false;
             setTabApplicationSettings();
             setTabNvidiaSettings(true);
+            toggleButton_EnableNvidia3D.IsChecked = ProgramSettings.Stereo3dState.StereoEnabled;
+            toggleButton_EnableGeforceDllHack.IsChecked = ProgramSettings.Stereo3dState.GlobalDriverHackEnabled;
 
             saveWindowHandle();
             trayIcon.Visible = true;
@@ -331,9 +333,7 @@ namespace FixManager
                         {
                            await StereoHelper.SetDektopResolutionAsync();
 
-                           Application.Current.Dispatcher.Invoke(
-                             new Action(async () => await StereoHelper.ToggleStereoOnStateAsync())
-                          );
+                           await StereoHelper.ToggleStereoOnStateAsync();
 
                            await DriverSettingsHelper.InstallGlobalDriverProfileAsync();
                         }

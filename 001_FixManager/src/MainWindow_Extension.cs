@@ -251,6 +251,7 @@ namespace FixManager
             }
 
             ProgramSettings.Stereo3dState.Refresh();
+            toggleButton_EnableGeforceDllHack.IsChecked = ProgramSettings.Stereo3dState.GlobalDriverHackEnabled;
         }
         async void Enable3dItem_Click(object sender, System.EventArgs e)
         {

@@ -61,5 +61,21 @@ namespace Tests.FixManager
             Assert.Null(visionHelper.ReplaceResolutionConstant(instruction, displayProfile, PlayMode.Stereo3D));
             Assert.Equal("Fullscreen=1", visionHelper.ReplaceResolutionConstant("Fullscreen=1", displayProfile, PlayMode.Stereo3D));
         }
+
+        [Fact]
+        public void isGameStartedByTool_OnlyForStartMethod2OrAPassedGameExe_AndNotForHeliXmodLauncherIn2D()
+        {
+            var toolThenGame = new FixProfile { ToolExe = "Injector.exe", GameStartMethod = 0 };
+            var toolStartsGame = new FixProfile { ToolExe = "Injector.exe", GameStartMethod = 2 };
+            var gameExePassed = new FixProfile { ToolExe = "Injector.exe", GameStartMethod = 1, PassGameExeToTool = true };
+            var heliXmod = new FixProfile { ToolExe = "HeliXmodLauncher.exe", GameStartMethod = 2 };
+
+            Assert.False(VisionHelper.isGameStartedByTool(toolThenGame, PlayMode.Stereo3D));
+            Assert.True(VisionHelper.isGameStartedByTool(toolStartsGame, PlayMode.Stereo3D));
+            Assert.True(VisionHelper.isGameStartedByTool(gameExePassed, PlayMode.Normal2D));
+            Assert.True(VisionHelper.isGameStartedByTool(heliXmod, PlayMode.Stereo3D));
+            Assert.False(VisionHelper.isGameStartedByTool(heliXmod, PlayMode.Normal2D));
+            Assert.False(VisionHelper.isGameStartedByTool(new FixProfile { GameStartMethod = 2 }, PlayMode.Stereo3D));
+        }
     }
 }

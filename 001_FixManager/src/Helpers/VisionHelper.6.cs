@@ -129,6 +129,18 @@ namespace FixManager.Helpers
             }
         }
 
+        /// <summary>
+        /// The tool starts the game itself with start method 2 or when the game exe is passed to it; HeliXmodLauncher is not started in 2D
+        /// </summary>
+        public static bool isGameStartedByTool(FixProfile fixProfile, PlayMode mode)
+        {
+            if (string.IsNullOrEmpty(fixProfile.ToolExe) || (string.Equals(fixProfile.ToolExe, "HeliXmodLauncher.exe", StringComparison.OrdinalIgnoreCase) && mode == PlayMode.Normal2D))
+            {
+                return false;
+            }
+            return fixProfile.GameStartMethod == 2 || fixProfile.PassGameExeToTool;
+        }
+
         public bool renameHitmanFolder(FixProfile fixProfile, PlayMode mode)
         {
             try
