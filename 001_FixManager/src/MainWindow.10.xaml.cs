@@ -88,7 +88,7 @@ namespace FixManager
                     customDialog.ShowDialog();
                     return;
                 }
-                else if (currentFixProfile.WrapperType == WrapperType._3dmigoto_DX11 || currentFixProfile.WrapperType == WrapperType._3dmigoto_DX10)
+                else if (currentFixProfile.WrapperType == WrapperType._3dmigoto_DX11 || currentFixProfile.WrapperType == WrapperType._3dmigoto_DX10 || currentFixProfile.WrapperType == WrapperType.Geo11)
                 {
                     migoto.resetAndDisableHotkeyGui();
                     try
@@ -257,7 +257,7 @@ namespace FixManager
             {
                 nameOfStandardIniFile = "DX11Settings";
             }
-            else if (currentFixProfile.WrapperType == WrapperType._3dmigoto_DX11 || currentFixProfile.WrapperType == WrapperType._3dmigoto_DX10)
+            else if (currentFixProfile.WrapperType == WrapperType._3dmigoto_DX11 || currentFixProfile.WrapperType == WrapperType._3dmigoto_DX10 || currentFixProfile.WrapperType == WrapperType.Geo11)
             {
                 nameOfStandardIniFile = "d3dx";
             }
@@ -311,7 +311,7 @@ namespace FixManager
                 if (myWindow.IsLoaded)
                 {
                     FixProfile currentFixProfile = (FixProfile)collectionView.CurrentItem;
-                    if (currentFixProfile.WrapperType == WrapperType._3dmigoto_DX11 || currentFixProfile.WrapperType == WrapperType._3dmigoto_DX10)
+                    if (currentFixProfile.WrapperType == WrapperType._3dmigoto_DX11 || currentFixProfile.WrapperType == WrapperType._3dmigoto_DX10 || currentFixProfile.WrapperType == WrapperType.Geo11)
                     {
                         if (comboBox_KeyType.SelectedValue != null)
                         {

@@ -174,7 +174,7 @@ namespace FixManager
                     helixOld.readGuiHotkeys(currentHotkeyIndex);
                     helixOld.createAndSetHotkeyGui(comboBox_Hotkeys.SelectedIndex);
                 }
-                else if (fixProfile.WrapperType == WrapperType._3dmigoto_DX11 || fixProfile.WrapperType == WrapperType._3dmigoto_DX10)
+                else if (fixProfile.WrapperType == WrapperType._3dmigoto_DX11 || fixProfile.WrapperType == WrapperType._3dmigoto_DX10 || fixProfile.WrapperType == WrapperType.Geo11)
                 {
                     migoto.readGuiHotkeys(currentHotkeyIndex, true);
                     migoto.createAndSetHotkeyGui(comboBox_Hotkeys.SelectedIndex);
@@ -205,7 +205,7 @@ namespace FixManager
                 WrapPanel_Presets.Children.Clear();
                 helixOld.createNewHotkey();
             }
-            else if (fixProfile.WrapperType == WrapperType._3dmigoto_DX11 || fixProfile.WrapperType == WrapperType._3dmigoto_DX10)
+            else if (fixProfile.WrapperType == WrapperType._3dmigoto_DX11 || fixProfile.WrapperType == WrapperType._3dmigoto_DX10 || fixProfile.WrapperType == WrapperType.Geo11)
             {
                 Console.WriteLine("dx11");
                 migoto.readGuiHotkeys(currentHotkeyIndex, true);
@@ -237,7 +237,7 @@ namespace FixManager
             {
                 helixOld.removeHotkey(myWindow.comboBox_Hotkeys.SelectedIndex);
             }
-            else if (fixProfile.WrapperType == WrapperType._3dmigoto_DX11 || fixProfile.WrapperType == WrapperType._3dmigoto_DX10)
+            else if (fixProfile.WrapperType == WrapperType._3dmigoto_DX11 || fixProfile.WrapperType == WrapperType._3dmigoto_DX10 || fixProfile.WrapperType == WrapperType.Geo11)
             {
                 migoto.removeHotkey(myWindow.comboBox_Hotkeys.SelectedIndex);
             }
@@ -264,7 +264,7 @@ namespace FixManager
                 // temporary workaround to fix problem with new button appearing on top of combobox
                 myWindow.button_NewPreset.Visibility = Visibility.Hidden;
             }
-            else if (fixProfile.WrapperType == WrapperType._3dmigoto_DX11 || fixProfile.WrapperType == WrapperType._3dmigoto_DX10)
+            else if (fixProfile.WrapperType == WrapperType._3dmigoto_DX11 || fixProfile.WrapperType == WrapperType._3dmigoto_DX10 || fixProfile.WrapperType == WrapperType.Geo11)
             {
                 migoto.createNewPreset(hotkeyIndex);
             }
@@ -302,7 +302,7 @@ namespace FixManager
                 Console.WriteLine("Save dx9_old hotkey configuration");
                 helixOld.saveChanges(fixProfile);
             }
-            else if (fixProfile.WrapperType == WrapperType._3dmigoto_DX11 || fixProfile.WrapperType == WrapperType._3dmigoto_DX10)
+            else if (fixProfile.WrapperType == WrapperType._3dmigoto_DX11 || fixProfile.WrapperType == WrapperType._3dmigoto_DX10 || fixProfile.WrapperType == WrapperType.Geo11)
             {
                 Console.WriteLine("Save dx11 hotkey configuration");
 

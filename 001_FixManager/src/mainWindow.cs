@@ -1434,6 +1434,8 @@ namespace FixManager
             button_SearchSteamDb.Click += button_SearchSteamDb_Click;
             comboBox_InstalledPrograms.SelectionChanged += comboBox_InstalledPrograms_SelectionChanged;
             comboBox_GameEngine.SelectionChanged += comboBox_GameEngine_SelectionChanged;
+            comboBox_GameEngine.IsEditable = true;
+            comboBox_GameEngine.DropDownClosed += comboBox_GameEngine_DropDownClosed;
             button_DetectGameEngine.Click += button_DetectGameEngine_Click;
             button_PcGamingWiki.Click += button_PcGamingWiki_Click;
             button_GameEngineWikipedia.Click += button_GameEngineWikipedia_Click;
@@ -1966,6 +1968,41 @@ namespace FixManager
         /// </summary>
         private void bindSettings()
         {
+            // the ranges of the values the sliders stand for: percent, milliseconds, inches, and the CMU ini's (-1 leaves the value as it is)
+            foreach (Slider percentSlider in new[] { slider_StereoSeparation, slider_SnapShotQuality, slider_LaserSightTransparency })
+            {
+                percentSlider.Maximum = 100;
+                percentSlider.IsSnapToTickEnabled = true;
+            }
+            foreach (Slider millisecondsSlider in new[] { slider_Delay, slider_Release_Delay, slider_Transition, slider_Release_Transition })
+            {
+                millisecondsSlider.Maximum = 10000;
+                millisecondsSlider.IsSnapToTickEnabled = true;
+            }
+            foreach (Slider inchesSlider in new[] { slider_MonitorSize, slider_ScreenSize, slider_TvSize, slider_VrSize })
+            {
+                inchesSlider.Maximum = 300;
+                inchesSlider.IsSnapToTickEnabled = true;
+            }
+            slider_CmuDelay.Maximum = 120;
+            slider_CmuDepthMultiplier.Maximum = slider_CmuConvergence.Maximum = slider_Cmu2DDConvergence.Maximum = 100;
+            slider_CmuDepthMultiplier.Minimum = slider_CmuConvergence.Minimum = -1;
+
+            // the text boxes beside the sliders show and set the slider's value, as the preset boxes do
+            var sliderTextBoxes = new Dictionary<TextBox, Slider>
+            {
+                { textBox_Delay, slider_Delay },
+                { textBox_Release_Delay, slider_Release_Delay },
+                { textBox_Transition, slider_Transition },
+                { textBox_Release_Transition, slider_Release_Transition },
+                { textBox_StereoSeparation, slider_StereoSeparation },
+                { textBox_SnapShotQuality, slider_SnapShotQuality },
+                { textBox_LaserSightTransparency, slider_LaserSightTransparency },
+                { textBox_DepthMultiplierProfile, slider_DepthMultiplierProfile }
+            };
+            foreach (var sliderTextBox in sliderTextBoxes)
+                sliderTextBox.Key.SetBinding(TextBox.TextProperty, new Binding("Value") { Source = sliderTextBox.Value });
+
             comboBox_StereoImageType.SetBinding(Selector.SelectedIndexProperty, "KeyValue");
             comboBox_StereoCrosshair.SetBinding(Selector.SelectedIndexProperty, "KeyValue");
             comboBox_StereoRefreshRate.SetBinding(ComboBox.TextProperty, "KeyValue");

@@ -1,4 +1,5 @@
 using System.IO;
+using FixManager.Helpers;
 using FixManager.Wrapper.Cmu;
 using IniParser;
 using IniParser.Model;
@@ -89,6 +90,12 @@ namespace Tests.FixManager
                 Assert.Equal("0.8", written["General"]["2DDConvergence"]);
                 Assert.Equal("true", written["General"]["2DDEnableUpdates"]);
             }
+        }
+
+        [Fact]
+        public void KeyHelper_PassesAKeyAlreadyIn3DMigotoFormOnAsItIs()
+        {
+            Assert.Equal("no_modifiers VK_F7", KeyHelper.GetVirtualKeyNameFromWpfKeyName("no_modifiers VK_F7"));
         }
     }
 }

@@ -175,11 +175,12 @@ namespace FixManager.Helpers
         }
 
         /// <summary>
-        /// A WPF key name or mouse button name as 3DMigoto key name ("VK_F7", "K", "0"); Xbox names ("XB_A") stay as they are
+        /// A WPF key name or mouse button name as 3DMigoto key name ("VK_F7", "K", "0"); Xbox names ("XB_A") and names already in
+        /// 3DMigoto form ("no_modifiers VK_F7") stay as they are
         /// </summary>
         public static string GetVirtualKeyNameFromWpfKeyName(string wpfKeyName)
         {
-            if (string.IsNullOrEmpty(wpfKeyName) || wpfKeyName.StartsWith("XB_", StringComparison.OrdinalIgnoreCase))
+            if (string.IsNullOrEmpty(wpfKeyName) || wpfKeyName.StartsWith("XB_", StringComparison.OrdinalIgnoreCase) || wpfKeyName.IndexOf("VK_", StringComparison.OrdinalIgnoreCase) >= 0)
                 return wpfKeyName;
             return GetVirtualKey(wpfKeyName).ToSymbolName();
         }
