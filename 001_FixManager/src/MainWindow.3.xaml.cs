@@ -323,6 +323,7 @@ namespace FixManager
             }
 
             textBox_searchDepth.Text = Properties.Settings.Default.SearchDepth.ToString();
+            checkBox_UseHwAcceleration.IsChecked = System.Windows.Media.RenderOptions.ProcessRenderMode == RenderMode.Default;
 
             if (Properties.Settings.Default.UseGlobalStereoRefreshRate)
             {

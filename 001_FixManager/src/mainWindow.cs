@@ -1499,6 +1499,8 @@ namespace FixManager
             button_DownloadIni.Click += button_DownloadIni_Click;
             comboBox_Hotkeys.SelectionChanged += comboBox_Hotkeys_SelectionChanged;
             button_DeleteHotkey.Click += button_DeleteHotkey_Click;
+            // the key boxes show the key the PreviewKeyDown handler captures, not what is typed
+            textBox_Key.IsReadOnly = true;
             textBox_Key.PreviewKeyDown += textBox_Key_PreviewKeyDown;
             textBox_Key.PreviewMouseDown += textBox_Key_PreviewMouseDown_1;
             comboBox_InputType.SelectionChanged += comboBox_InputType_SelectionChanged;
@@ -1658,6 +1660,7 @@ namespace FixManager
 
             foreach (TextBox textBox in new[] { textBox_StereoOverlayKey, textBox_ReloadIniKey, textBox_ForceFullscreenOnKeyPress, textBox_toggleFullScreen })
             {
+                textBox.IsReadOnly = true;
                 textBox.PreviewKeyDown += textBox_General_PreviewKeyDown;
                 textBox.PreviewMouseDown += textBox_General_PreviewMouseDown;
             }
@@ -2006,7 +2009,7 @@ namespace FixManager
             comboBox_StereoImageType.SetBinding(Selector.SelectedIndexProperty, "KeyValue");
             comboBox_StereoCrosshair.SetBinding(Selector.SelectedIndexProperty, "KeyValue");
             comboBox_StereoRefreshRate.SetBinding(ComboBox.TextProperty, "KeyValue");
-            foreach (CheckBox checkBox in new[] { checkBox_LaserSightEnabled, checkBox_StereoAdvancedHKConfig, checkBox_StereoRefreshRate, checkBox_StereoEnabledOnGameLaunch, checkBox_StereoWindowedModeEnabled })
+            foreach (CheckBox checkBox in new[] { checkBox_LaserSightEnabled, checkBox_StereoAdvancedHKConfig, checkBox_StereoEnabledOnGameLaunch, checkBox_StereoWindowedModeEnabled })
                 checkBox.SetBinding(ToggleButton.IsCheckedProperty, "KeyValue");
             slider_StereoSeparation.SetBinding(RangeBase.ValueProperty, "KeyValue");
             slider_SnapShotQuality.SetBinding(RangeBase.ValueProperty, "KeyValue");
@@ -2042,7 +2045,8 @@ namespace FixManager
                 { nameof(checkBox_VrSize), nameof(Settings.VrScreenSizeOverrideEnabled) },
                 { nameof(slider_VrSize), nameof(Settings.VrScreenSize) },
                 { nameof(textBox_VrSize), nameof(Settings.VrScreenSize) },
-                { nameof(comboBox_DisplayProfiles), nameof(Settings.ActiveDisplayProfile) }
+                { nameof(comboBox_DisplayProfiles), nameof(Settings.ActiveDisplayProfile) },
+                { nameof(checkBox_ShowGlobalDriverHackToggle), nameof(Settings.UseGlobalDriverHack) }
             };
             foreach (FieldInfo field in typeof(MainWindow).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {

@@ -128,5 +128,24 @@ namespace Tests.FixManager
                 Assert.Equal(WrapperType.Helixmod_DX9_old, fixProfile.WrapperType);
             }
         }
+
+        [Fact]
+        public void setConfigIniPaths_FindsTheDefaultAndCustomIniOfAGeo11Fix()
+        {
+            using (var files = new TestFiles())
+            {
+                var visionHelper = TestFiles.WithoutConstructor<VisionHelper>();
+                visionHelper.relIniPath = "ini_files";
+                string defaultIni = files.Write(Path.Combine("ini_files", "d3dx.ini"), "[Constants]");
+                string customIni = files.Write(Path.Combine("ini_files", "d3dx_custom.ini"), "[Constants]");
+                var fixProfile = new FixProfile { FixProfilePath = files.Folder, WrapperType = WrapperType.Geo11 };
+
+                visionHelper.setConfigIniPaths(fixProfile);
+
+                Assert.Equal(defaultIni, fixProfile.DefaultIniPath);
+                Assert.Equal(customIni, fixProfile.CustomIniPath);
+                Assert.Equal(new[] { customIni }, fixProfile.ActiveIniPaths);
+            }
+        }
     }
 }

@@ -135,7 +135,8 @@ namespace FixManager.Helpers
                                      StringComparison.OrdinalIgnoreCase) &&
                                  (fixProfile.WrapperType == WrapperType._3dmigoto_DX11 ||
                                   fixProfile.WrapperType == WrapperType._3dmigoto_DX11_old ||
-                                  fixProfile.WrapperType == WrapperType._3dmigoto_DX10))
+                                  fixProfile.WrapperType == WrapperType._3dmigoto_DX10 ||
+                                  fixProfile.WrapperType == WrapperType.Geo11))
                         {
                             fixProfile.DefaultIniPath = iniPath1;
                         }
@@ -182,7 +183,8 @@ namespace FixManager.Helpers
                             StringComparison.OrdinalIgnoreCase) &&
                         (fixProfile.WrapperType == WrapperType._3dmigoto_DX11 ||
                          fixProfile.WrapperType == WrapperType._3dmigoto_DX11_old ||
-                         fixProfile.WrapperType == WrapperType._3dmigoto_DX10))
+                         fixProfile.WrapperType == WrapperType._3dmigoto_DX10 ||
+                         fixProfile.WrapperType == WrapperType.Geo11))
                         {
                             if (fixProfile.ActiveIniPaths.Count == 0)
                             {
