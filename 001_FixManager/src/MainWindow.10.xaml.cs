@@ -491,19 +491,31 @@ namespace FixManager
             {
                 Console.WriteLine("Update available");
                 tabControl.SelectedIndex = 5;
-                List<String> ReleaseNotesLines = XamlHelper.ConvertReleaseNotesToXamlCode(fixUpdate.getChangeNotesFromServer());
-                CustomDialog customDialog = new CustomDialog("-", DialogButtons.ChangeNotesYesNo, 404u, 216u);
-                Stream xamlStream = XamlHelper.GenerateStreamFromString(ReleaseNotesLines);
-                TextRange textRange = new TextRange(customDialog.RTB_Dialog.Document.ContentStart, customDialog.RTB_Dialog.Document.ContentEnd)
+                try
                 {
-                    Text = ""
-                };
-                textRange.Load(xamlStream, DataFormats.Xaml);
-                customDialog.Width = 700.0;
-                customDialog.Height = 500.0;
-                if (customDialog.ShowDialog() == true)
+                    List<String> ReleaseNotesLines = XamlHelper.ConvertReleaseNotesToXamlCode(fixUpdate.getChangeNotesFromServer());
+                    CustomDialog customDialog = new CustomDialog("-", DialogButtons.ChangeNotesYesNo, 404u, 216u);
+                    Stream xamlStream = XamlHelper.GenerateStreamFromString(ReleaseNotesLines);
+                    TextRange textRange = new TextRange(customDialog.RTB_Dialog.Document.ContentStart, customDialog.RTB_Dialog.Document.ContentEnd)
+                    {
+                        Text = ""
+                    };
+                    textRange.Load(xamlStream, DataFormats.Xaml);
+                    customDialog.Width = 700.0;
+                    customDialog.Height = 500.0;
+                    if (customDialog.ShowDialog() == true)
+                    {
+                        fixUpdate.downloadFixUpdate();
+                    }
+                }
+                catch (Exception exception)
                 {
-                    fixUpdate.downloadFixUpdate();
+                    VisionHelper.LogError(exception);
+                    if (showDialogs)
+                    {
+                        CustomDialog customDialog = new CustomDialog((string)FindResource("ServerNotAvailable"), DialogButtons.OK, 404u, 216u);
+                        customDialog.ShowDialog();
+                    }
                 }
             }
             else if (showDialogs)

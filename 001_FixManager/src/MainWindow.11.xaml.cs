@@ -282,7 +282,7 @@ namespace FixManager
                 byte[] bytes = System.Text.Encoding.UTF8.GetBytes(fixProfile.ModifyExeReplacementString);
 
                 int position = 0;
-                while ((position = IndexOfBytes(buffer, bytesToFind)) >= 0)
+                while ((position = IndexOfBytes(buffer, bytesToFind, position)) >= 0)
                 {
                     byte[] buffer2 = new byte[buffer.Length + bytes.Length - bytesToFind.Length];
 
@@ -291,6 +291,7 @@ namespace FixManager
                     Buffer.BlockCopy(buffer, position + bytesToFind.Length, buffer2, position + bytes.Length, buffer.Length - position - bytesToFind.Length);
 
                     buffer = buffer2;
+                    position = position + bytes.Length;
                 }
 
                 //Create backup of original exe File
@@ -315,9 +316,9 @@ namespace FixManager
             }
         }
 
-        private int IndexOfBytes(byte[] searchBuffer, byte[] bytesToFind)
+        private int IndexOfBytes(byte[] searchBuffer, byte[] bytesToFind, int startIndex)
         {
-            for (int i = 0; i < searchBuffer.Length - bytesToFind.Length; i++)
+            for (int i = startIndex; i <= searchBuffer.Length - bytesToFind.Length; i++)
             {
                 bool success = true;
                 for (int j = 0; j < bytesToFind.Length; j++)

@@ -184,9 +184,13 @@ namespace FixManager
 
         private void comboBox_FontSize_TextChanged(object sender, TextChangedEventArgs e)
         {
-            rtbEditor.Selection.ApplyPropertyValue(
+            double d = 0;
+            if (double.TryParse(comboBox_FontSize.Text, out d))
+            {
+                rtbEditor.Selection.ApplyPropertyValue(
                 TextElement.FontSizeProperty,
-                comboBox_FontSize.Text);
+                d);
+            }
         }
 
         private void comboBox_LineSpacing_TextChanged(object sender, TextChangedEventArgs e)
@@ -472,7 +476,11 @@ namespace FixManager
                 if (results.Count == 0)
                 {
                     // May result in different games on other platforms with the same name (i.e. Metro Last Light). Just take the first result into big resolution.
-                    results = GamesDB.GetGames(textBox_GameTitle.Text , "PS4");
+                    results = GamesDB.GetGames(gameTitle , "PS4");
+                }
+                if (results.Count == 0)
+                {
+                    return null;
                 }
 
                 // Take first result id

@@ -217,8 +217,8 @@ namespace FixManager
                 Grid_DriverNotDetected.Visibility = Visibility.Hidden;
                 enableDisableNvidia3DGroups(true);
             }
-            else if (!ProgramSettings.Stereo3dState.StereoEnabled ||
-                     ProgramSettings.Stereo3dState.HasWarning(StereoWarning.StereoSetupNotCompleted))
+            else if ((!ProgramSettings.Stereo3dState.StereoEnabled ||
+                     ProgramSettings.Stereo3dState.HasWarning(StereoWarning.StereoSetupNotCompleted)) && ProgramSettings.Stereo3dState.Errors.Count == 0)
             {
                 Grid_NvidaNotDetected.Visibility = Visibility.Collapsed;
                 Grid_DriverNotDetected.Visibility = Visibility.Hidden;

@@ -166,7 +166,7 @@ namespace FixManager
                                 Grid_GeneralSettings.Visibility = Visibility.Collapsed;
 
                                 textBlock_Error.Visibility = Visibility.Visible;
-                                textBlock_Error.SetResourceReference(TextBox.TextProperty, "ParseError");
+                                textBlock_Error.SetResourceReference(TextBlock.TextProperty, "ParseError");
                                 return;
                             }
 
@@ -198,7 +198,7 @@ namespace FixManager
                                 Grid_GeneralSettings.Visibility = Visibility.Collapsed;
 
                                 textBlock_Error.Visibility = Visibility.Visible;
-                                textBlock_Error.SetResourceReference(TextBox.TextProperty, "ParseError");
+                                textBlock_Error.SetResourceReference(TextBlock.TextProperty, "ParseError");
                                 return;
                             }
 
@@ -214,7 +214,7 @@ namespace FixManager
                             Grid_Driver_Profile_Settings.Visibility = Visibility.Collapsed;
                             Grid_GeneralSettings.Visibility = Visibility.Collapsed;
                             textBlock_Error.Visibility = Visibility.Visible;
-                            textBlock_Error.SetResourceReference(TextBox.TextProperty, "HelixVersionNotDetected");
+                            textBlock_Error.SetResourceReference(TextBlock.TextProperty, "HelixVersionNotDetected");
 
                             StackPanel_DownloadIni.Visibility = Visibility.Visible;
                             button_DownloadIni.IsEnabled = true;
@@ -265,7 +265,7 @@ namespace FixManager
                                 Grid_General_Ini_Settings.Visibility = Visibility.Collapsed;
                                 Grid_Driver_Profile_Settings.Visibility = Visibility.Collapsed;
                                 textBlock_Error.Visibility = Visibility.Visible;
-                                textBlock_Error.SetResourceReference(TextBox.TextProperty, "ParseError");
+                                textBlock_Error.SetResourceReference(TextBlock.TextProperty, "ParseError");
                                 return;
                             }
 

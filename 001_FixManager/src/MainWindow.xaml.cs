@@ -183,7 +183,7 @@ namespace FixManager
             {
                 filledByCache = false;
 
-                DisplayResolutions cachedResolutions = getResolutionCacheByDisplayName(Properties.Settings.Default.MonitorName);
+                DisplayResolutions cachedResolutions = getResolutionCacheByDisplayName(Helpers.Display.PrimaryScreenName);
 
                 if (forceApi && cachedResolutions != null)
                 {

@@ -58,7 +58,7 @@ namespace FixManager.Helpers
 			}
 			foreach (string item in list)
 			{
-				if (item.Contains(compare))
+				if (item == compare)
 				{
 					return true;
 				}

@@ -205,11 +205,6 @@ namespace FixManager.Helpers
                         Console.WriteLine("Original Image is too small: " + originalImage.PixelWidth.ToString() + " Pixel");
                     }
 
-                    if (doesIconExistInProfileFolder(fixProfile))
-                    {
-                        deleteIcon(fixProfile.IconPath);
-                    }
-
                     if (!string.IsNullOrEmpty(fixProfile.IconUrl))
                     {
 
@@ -231,13 +226,19 @@ namespace FixManager.Helpers
 
                             //download icons in background
                             WebClient azureClient = new WebClient();
-                            await azureClient.DownloadFileTaskAsync(new Uri(fixProfile.IconUrl), downloadPathIcon);
+                            await azureClient.DownloadFileTaskAsync(new Uri(fixProfile.IconUrl), downloadPathIcon + ".download");
 
                             fixProfile.IconDownloadActive = false;
+                            showLoadingScreen(false);
 
                             Console.WriteLine("Async Download finished");
                             Console.WriteLine("");
 
+                            if (doesIconExistInProfileFolder(fixProfile))
+                            {
+                                deleteIcon(fixProfile.IconPath);
+                            }
+                            File.Move(downloadPathIcon + ".download", downloadPathIcon, true);
                             fixProfile.IconPath = downloadPathIcon;
                         }
                         catch (Exception e)
@@ -258,7 +259,7 @@ namespace FixManager.Helpers
                         Console.WriteLine("Downloaded Image is too small: " + newImage.PixelWidth.ToString() + " Pixel");
                     }
 
-                    return await getDefaultSteamIcon(fixProfile, downloadPathIcon);
+                    return await getDefaultSteamIcon(fixProfile, fixProfile.IconPath);
                 }
             }
             return originalImage;
@@ -278,9 +279,6 @@ namespace FixManager.Helpers
 
         public static async Task<BitmapImage> getDefaultSteamIcon(FixProfile fixProfile, string oldIconPath)
         {
-            //Delete Icon in FixProfile
-            deleteIcon(oldIconPath);
-
             //Download new Icon
             string iconUrl = "http://cdn.edgecast.steamstatic.com/steam/apps/" + fixProfile.SteamAppId + "/header.jpg";
 
@@ -291,7 +289,12 @@ namespace FixManager.Helpers
                 Console.WriteLine("Downloading Steam Icon for game : " + fixProfile.GameTitle);
                 TimedWebClient client = new TimedWebClient();
                 client.Timeout = 3000; //3s timeout
-                client.DownloadFile(iconUrl, downloadPathIcon);
+                client.DownloadFile(iconUrl, downloadPathIcon + ".download");
+
+                //Delete Icon in FixProfile
+                deleteIcon(oldIconPath);
+                File.Move(downloadPathIcon + ".download", downloadPathIcon, true);
+                fixProfile.IconPath = downloadPathIcon;
             }
             catch (Exception e)
             {

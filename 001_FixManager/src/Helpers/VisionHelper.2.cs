@@ -219,7 +219,7 @@ namespace FixManager.Helpers
                     updatedInstruction = updatedInstruction.Replace(GameConfigConstants.CurrentResWidth, Display.PrimaryScreenWidth.ToString());
                     updatedInstruction = updatedInstruction.Replace(GameConfigConstants.CurrentResHeight, Display.PrimaryScreenHeight.ToString());
 
-                    if (updatedInstruction != null && (updatedInstruction.IndexOf(GameConfigConstants.VrStartTag, StringComparison.OrdinalIgnoreCase) < 0 || mode == PlayMode.VR))
+                    if (updatedInstruction != null && ((updatedInstruction.IndexOf(GameConfigConstants.VrStartTag, StringComparison.OrdinalIgnoreCase) < 0 && keyData.KeyName.IndexOf(GameConfigConstants.VrStartTag, StringComparison.OrdinalIgnoreCase) < 0) || mode == PlayMode.VR))
                     {
 
                         updatedInstruction = updatedInstruction.Replace(GameConfigConstants.VrStartTag, "").Replace(GameConfigConstants.VrEndTag, "");

@@ -137,7 +137,7 @@ namespace FixManager.Helpers
                     if (Geo11Dlls.Any(x => x.Equals(dllFileInfo.Name, StringComparison.OrdinalIgnoreCase)))
                     {
                         var fileVersionInfo = FileVersionInfo.GetVersionInfo(dllPath);
-                        if (dllFileInfo.Length > 4194304 && fileVersionInfo.ProductName.StartsWith("3dmigoto", StringComparison.OrdinalIgnoreCase))
+                        if (dllFileInfo.Length > 4194304 && fileVersionInfo.ProductName != null && fileVersionInfo.ProductName.StartsWith("3dmigoto", StringComparison.OrdinalIgnoreCase))
                         {
                             var folder = Path.GetDirectoryName(dllPath);
                             var possibleNvapiFile = new List<string>()
@@ -159,7 +159,7 @@ namespace FixManager.Helpers
                     if (MigotoDlls.Any(x => x.Equals(dllFileInfo.Name, StringComparison.OrdinalIgnoreCase)))
                     {
                         var fileVersionInfo = FileVersionInfo.GetVersionInfo(dllPath);
-                        if (fileVersionInfo.ProductName.StartsWith("3dmigoto", StringComparison.OrdinalIgnoreCase))
+                        if (fileVersionInfo.ProductName != null && fileVersionInfo.ProductName.StartsWith("3dmigoto", StringComparison.OrdinalIgnoreCase))
                         {
                             return new WrapperInfo(dllFileInfo.Length, fileVersionInfo.FileVersion, WrapperType._3dmigoto_DX11);
                         }

@@ -205,7 +205,7 @@ namespace FixManager.Helpers
 
                             fixProfile.CustomIniPath = iniPath1;
                         }
-                        else if (string.Equals(Path.GetFileName(iniPath1), "Vk3DVision.ini_custom.ini",
+                        else if (string.Equals(Path.GetFileName(iniPath1), "Vk3DVision_custom.ini",
                                      StringComparison.OrdinalIgnoreCase) &&
                                  fixProfile.WrapperType ==
                                  WrapperType.VulkanWrapper)

@@ -485,11 +485,11 @@ namespace FixManager.Helpers
             string defaultFilePath = Path.Combine(fixProfile.FixProfilePath, "default_values.ini");
             if (File.Exists(modifyFilePath))
             {
-                fixProfile.DefaultValuesForGameIni = File.ReadAllText(modifyFilePath);
+                fixProfile.ModifyValuesForGameIni = File.ReadAllText(modifyFilePath);
             }
             if (File.Exists(defaultFilePath))
             {
-                fixProfile.ModifyValuesForGameIni = File.ReadAllText(defaultFilePath);
+                fixProfile.DefaultValuesForGameIni = File.ReadAllText(defaultFilePath);
             }
         }
 
@@ -633,12 +633,12 @@ namespace FixManager.Helpers
                             if (File.Exists(resolveFileNamePlaceHolderInPath(pathCandidate)))
                             {
                                 System.Console.WriteLine("Resolved placeholder path: " + pathCandidate);
-                                return pathCandidate;
+                                return resolveFileNamePlaceHolderInPath(pathCandidate);
                             }
                         }
 
                         // Maybe the game ini path is directly located in the game root folder?
-                        string gameIniPathCandidateInRootFolder = Path.Combine(pathBeforePlaceHolder, pathBehindPlaceHolder);
+                        string gameIniPathCandidateInRootFolder = resolveFileNamePlaceHolderInPath(Path.Combine(pathBeforePlaceHolder, pathBehindPlaceHolder));
                         if (File.Exists(gameIniPathCandidateInRootFolder))
                         {
                             return gameIniPathCandidateInRootFolder;

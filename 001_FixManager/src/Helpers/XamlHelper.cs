@@ -127,7 +127,7 @@ namespace FixManager.Helpers
                 }
             };
 
-            foreach (Match token in Regex.Matches((html ?? "") + "<p>", @"<(/?)(\w+)([^>]*)>|[^<]+|<"))
+            foreach (Match token in Regex.Matches(Regex.Replace(html ?? "", "<!--[\\s\\S]*?-->", "") + "<p>", @"<(/?)(\w+)([^>]*)>|[^<]+|<"))
             {
                 if (!token.Groups[2].Success)
                 {

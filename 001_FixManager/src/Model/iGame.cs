@@ -25,6 +25,11 @@ namespace FixManager.Model
 		/// </summary>
 		private const int UPDATE_INTERVAL = 2000;
 
+		/// <summary>
+		/// Counts the started speed calculations: a calculation ends when a newer one starts.
+		/// </summary>
+		private int _speedCalculationNumber;
+
 		#region Properties
 
 		private DataUnit _dataUnit; 
@@ -224,7 +229,8 @@ namespace FixManager.Model
 			}
 			catch(Exception e)
 			{
-				IsDownloading = false;
+				if (!_webClient.IsBusy)
+					IsDownloading = false;
 				throw e;
 			}
 		}
@@ -266,6 +272,7 @@ namespace FixManager.Model
 		{
 			var downloadHistoryForDownloadSpeed = new System.Collections.Generic.Queue<float>();
 			var downloadHistoryForEstimatedTimeRemaining = new System.Collections.Generic.Queue<float>();
+			int speedCalculationNumber = ++_speedCalculationNumber;
 
 			return Task.Run(()=> 
 			{
@@ -275,7 +282,7 @@ namespace FixManager.Model
 				downloadHistoryForDownloadSpeed.Enqueue(this.DownloadProgressInDataSize);
 				downloadHistoryForEstimatedTimeRemaining.Enqueue(this.DownloadProgressInDataSize);
 
-				while (IsDownloading)
+				while (IsDownloading && speedCalculationNumber == _speedCalculationNumber)
 				{
 					Thread.Sleep(UPDATE_INTERVAL);
 

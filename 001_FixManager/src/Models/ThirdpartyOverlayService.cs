@@ -304,6 +304,7 @@ namespace FixManager.Models
                         File.Move(originalPath, originalPath + ".disabled");
                     } catch(Exception) {
                         VisionHelper.Log("Failed to disable DLL '" + fileName + "' at path: '" + path + "'.", false);
+                        throw;
                     }
                 }
             }
@@ -328,13 +329,13 @@ namespace FixManager.Models
 
         public static bool IsAnyOverlayDisabled()
         {
-            foreach (string dll in _epicOverlayDlls.Concat(_originOverlayDlls).Concat(_eaOverlayDlls).Concat(_razerOverlayDlls).Concat(_steamOverlayDlls)) {
+            foreach (string dll in _epicOverlayDlls.Concat(_originOverlayDlls).Concat(_eaOverlayDlls).Concat(_razerOverlayDlls).Concat(_steamOverlayDlls).Concat(_uPlayOverlayDlls)) {
                 if (File.Exists(dll + ".disabled")) {
                     return true;
                 }
             }
 
-            return IsGogOverlayDisabled();
+            return IsGogOverlayDisabled() || IsGogPeerDisabled();
         }
 
         /// <summary>

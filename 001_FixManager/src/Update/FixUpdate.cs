@@ -50,7 +50,7 @@ namespace FixManager.Update
         public async Task<bool> checkForUpdate()
         {
             TimedWebClient x = new TimedWebClient();
-            this.serverProfilesVersion = await x.DownloadStringTaskAsync("http://fixmanager.example/" + this.devPath + "getFixVersion/");
+            this.serverProfilesVersion = await x.DownloadStringTaskAsync("https://fixmanager.example/" + this.devPath + "getFixVersion/");
             float serverProfilesFloat = -999;
             if ((float.TryParse(this.serverProfilesVersion, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out serverProfilesFloat)))
             {
@@ -105,7 +105,7 @@ namespace FixManager.Update
         {
             WebClient client = new WebClient();
 
-            string[] content = client.DownloadString("http://fixmanager.example/" + this.devPath + "getChangeNotes/").Split('\n'); // full text
+            string[] content = client.DownloadString("https://fixmanager.example/" + this.devPath + "getChangeNotes/").Split('\n'); // full text
 
             Boolean correctVersion = true;
             String result = "";
@@ -209,7 +209,7 @@ namespace FixManager.Update
         private void downloadItem()
         {
             myWindow.ProgressBar_DownloadUpdate.Visibility = Visibility.Visible;
-            myWindow.ProgressBar_Download.Value = 0;
+            myWindow.ProgressBar_DownloadUpdate.Value = 0;
             myWindow.button_CheckUpdate.IsEnabled = false;
             myWindow.label_UpdateSuccess.Visibility = Visibility.Visible;
             myWindow.label_UpdateSuccess.SetResourceReference(ContentControl.ContentProperty, "Downloading");
@@ -219,7 +219,7 @@ namespace FixManager.Update
             client.DownloadProgressChanged += ProgressChanged;
             try
             {
-                string source = "http://fixmanager.example/" + this.devPath + "downloads/" + this.archiveName;
+                string source = "https://fixmanager.example/" + this.devPath + "downloads/" + this.archiveName;
                 client.DownloadFileAsync(new Uri(source), Path.Combine(fixesUpdatePath, Path.GetFileName(source)));
             }
             catch (Exception e)
@@ -318,13 +318,14 @@ namespace FixManager.Update
         void extractionCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             //Refresh GUI
-            Console.WriteLine("e.Result: " + e.Result?.ToString());
-            if (e.Result != null)
+            Console.WriteLine("e.Result: " + (e.Error == null ? e.Result : e.Error));
+            if (e.Error != null || e.Result != null)
             {
                 myWindow.label_UpdateSuccess.Visibility = Visibility.Hidden;
                 myWindow.label_UpdateError.Visibility = Visibility.Visible;
                 myWindow.label_Error.SetResourceReference(ContentControl.ContentProperty, "ExtractionFailed");
                 myWindow.ProgressBar_DownloadUpdate.Visibility = Visibility.Hidden;
+                myWindow.button_CheckUpdate.IsEnabled = true;
                 return;
             }
 
@@ -365,6 +366,7 @@ namespace FixManager.Update
                 myWindow.label_UpdateError.Visibility = Visibility.Visible;
                 myWindow.label_Error.SetResourceReference(ContentControl.ContentProperty, "UpdateFailed");
                 myWindow.ProgressBar_DownloadUpdate.Visibility = Visibility.Hidden;
+                myWindow.button_CheckUpdate.IsEnabled = true;
             }
         }
 
@@ -812,6 +814,7 @@ namespace FixManager.Update
                 File.Copy(changeNotesSource, changeNotesTarget, true);
             }
 
+            File.Delete(Path.Combine(sourceDirectory, this.archiveName));
             ZipFile.CreateFromDirectory(targetDirectory, Path.Combine(sourceDirectory, this.archiveName), System.IO.Compression.CompressionLevel.Optimal, true);
         }
 

@@ -52,7 +52,7 @@ namespace FixManager.Update
         public async Task<bool> checkForUpdate()
         {
             TimedWebClient wb = new TimedWebClient();
-            string result = await wb.DownloadStringTaskAsync("http://updates.example/" + devPath + "getProgramVersion/");
+            string result = await wb.DownloadStringTaskAsync("https://updates.example/" + devPath + "getProgramVersion/");
             float serverResult = -999;
             
 
@@ -74,7 +74,7 @@ namespace FixManager.Update
         public String getChangeNotesFromServer()
         {
             WebClient wb = new WebClient();
-            string result = wb.DownloadString("http://updates.example/" + devPath + "getChangeNotesForApp/");
+            string result = wb.DownloadString("https://updates.example/" + devPath + "getChangeNotesForApp/");
 
             string[] alleZeilen = result.Split('\n');
             bool showText = true;
@@ -175,7 +175,7 @@ namespace FixManager.Update
             //Download-Process
             //UI-Anpassungen-Vorbereiten
             myWindow.ProgressBar_DownloadUpdate.Visibility = Visibility.Visible;
-            myWindow.ProgressBar_Download.Value = 0;
+            myWindow.ProgressBar_DownloadUpdate.Value = 0;
             myWindow.button_CheckUpdate.IsEnabled = false;
 
             WebClient myWebClient = new WebClient();
@@ -183,7 +183,7 @@ namespace FixManager.Update
             myWebClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(ProgressChanged);
             try
             {
-                string downloadLink = "http://updates.example/" + devPath + "downloads/" + archiveName;
+                string downloadLink = "https://updates.example/" + devPath + "downloads/" + archiveName;
 
                 myWebClient.DownloadFileAsync(new Uri(downloadLink), Path.Combine(programUpdatePath ,Path.GetFileName(downloadLink)));
             }
@@ -298,15 +298,16 @@ namespace FixManager.Update
         private void extractionCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             //Extract Ende
-            Console.WriteLine("e.Result: " + e.Result);
+            Console.WriteLine("e.Result: " + (e.Error == null ? e.Result : e.Error));
 
 
-            if (e.Result != null)
+            if (e.Error != null || e.Result != null)
             {
                 myWindow.label_UpdateSuccess.Visibility = Visibility.Hidden;
                 myWindow.label_UpdateError.Visibility = Visibility.Visible;
                 myWindow.label_Error.SetResourceReference(Label.ContentProperty, "UpdateFailed");
                 myWindow.ProgressBar_DownloadUpdate.Visibility = Visibility.Hidden;
+                myWindow.button_CheckUpdate.IsEnabled = true;
             }
             else
             {
@@ -347,6 +348,7 @@ namespace FixManager.Update
                     myWindow.label_UpdateError.Visibility = Visibility.Visible;
                     myWindow.label_Error.SetResourceReference(Label.ContentProperty, "UpdateFailed");
                     myWindow.ProgressBar_DownloadUpdate.Visibility = Visibility.Hidden;
+                    myWindow.button_CheckUpdate.IsEnabled = true;
                 };
 
             }

@@ -45,6 +45,10 @@ namespace FixManager.Wrapper
             iniData = iniParser.ReadFile(filePath);
             readIniObject();
          }
+         else
+         {
+            iniData = new IniData();
+         }
       }
 
       public virtual void readIniObject()
@@ -309,6 +313,10 @@ namespace FixManager.Wrapper
             {
                presetSection.textBoxShaderConsts[constIndex].Text = value.ToString("0.##########", CultureInfo.InvariantCulture);
             }
+            else
+            {
+               presetSection.textBoxShaderConsts[constIndex].Text = presetSection.constants[constIndex].keyValue;
+            }
             presetSection.chkShaderConsts[constIndex].IsChecked = true;
          }
       }
@@ -442,6 +450,7 @@ namespace FixManager.Wrapper
 
             boolvalue = (bool)presetSection.chkSaveSepSettings.IsChecked;
             modifyIniKey(presetSection.name, "SaveSepSettings", boolvalue.ToString(), boolvalue);
+            modifyIniKey(presetSection.name, "UseByDef", presetSection.useByDef, presetSection.useByDef != null);
 
             if (presetSection.chkSeparation.IsChecked == false)
             {
@@ -602,6 +611,14 @@ namespace FixManager.Wrapper
       protected virtual int makeNewPresetData(int hotkeyIndex)
       {
          int presetNumber = 1 + hotkeys.SelectMany(x => x.presets).Select(x => int.TryParse(x.number, out int number) ? number : 0).DefaultIfEmpty(0).Max();
+         foreach (SectionData sectionData in iniData.Sections)
+         {
+            Match match = Regex.Match(sectionData.SectionName, @"^PRES([0-9]+)$", RegexOptions.IgnoreCase);
+            if (match.Success && int.Parse(match.Groups[1].Value) >= presetNumber)
+            {
+               presetNumber = int.Parse(match.Groups[1].Value) + 1;
+            }
+         }
 
          PresetSection presetSection = new PresetSection();
          presetSection.number = presetNumber.ToString();
@@ -629,6 +646,10 @@ namespace FixManager.Wrapper
             foreach (PresetSection presetSection in hotkeys[hotkeyIndex].presets)
             {
                iniData.Sections.RemoveSection(presetSection.name);
+               if (iniData["General"]?["DefPreset"] == presetSection.number)
+               {
+                  modifyIniKey("General", "DefPreset", null, false);
+               }
             }
             iniData.Sections.RemoveSection(hotkeys[hotkeyIndex].name);
             hotkeys.RemoveAt(hotkeyIndex);

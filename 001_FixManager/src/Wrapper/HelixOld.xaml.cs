@@ -36,6 +36,10 @@ namespace FixManager.Wrapper
                }
             }
          }
+         else
+         {
+            iniData = new IniParser.Model.IniData();
+         }
 
          if (hotkeys.Count > 0)
          {
@@ -389,6 +393,10 @@ namespace FixManager.Wrapper
             {
                iniData.Sections.RemoveSection(presetSection.name);
                Console.WriteLine("Lösche Preset aus Ini: " + presetSection.name);
+               if (iniData["General"]?["DefPreset"] == presetSection.number)
+               {
+                  modifyIniKey("General", "DefPreset", null, false);
+               }
             }
 
             modifyIniKey("General", hotkeys[hotkeyIndex].name, null, false);

@@ -2432,11 +2432,16 @@ namespace FixManager.Wrapper
                     }
                     this.iniParser.WriteFile(writePath, this.iniData);
                 }
+                else if (fixProfile.ActiveIniPaths.Count == 0)
+                {
+                    return false;
+                }
                 else if(fixProfile.DefaultIniPath == fixProfile.ActiveIniPaths[0])
                 {
                     //custom ini
                     string fileNameWithoutExt = Path.GetFileNameWithoutExtension(fixProfile.DefaultIniPath);                                                        
                     string writePath = Path.Combine(customIniDirPath, fileNameWithoutExt + "_custom.ini");
+                    Directory.CreateDirectory(customIniDirPath);
                     this.iniParser.WriteFile(writePath, this.iniData);
 
                     myWindow.label_IniPath01.Content = writePath;
@@ -2501,6 +2506,7 @@ namespace FixManager.Wrapper
 
         public void forceCompatibilityMode(FixProfile fixProfile)
         {
+            this.iniData = null;
             if (fixProfile.ActiveIniPaths.Count > 0)
             {
                 try

@@ -64,6 +64,10 @@ namespace FixManager.Wrapper
           }
         }
       }
+      else
+      {
+        this.iniData = new IniData();
+      }
 
       if (this.hotkeys.Count > 0)
         this.enableManagementGui();

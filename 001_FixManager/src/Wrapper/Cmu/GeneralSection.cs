@@ -100,6 +100,8 @@ namespace FixManager.Wrapper.Cmu
 		/// <param name="text"></param>
 		private string AddMissingQuotes(string text)
 		{
+			if (text == null)
+				text = string.Empty;
 			if (!text.StartsWith("\""))
 				text = "\"" + text;
 			if (!text.EndsWith("\""))
