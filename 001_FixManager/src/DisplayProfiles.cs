@@ -438,6 +438,7 @@ namespace FixManager
                     || displayProfile.LinkProfileToDisplayEnabled
                     || displayProfile.MonitorSizeOverrideEnabled
                     || displayProfile.Preferred3DFormatEnabled
+                    || displayProfile.DisplayTypeOverrideEnabled
                     || displayProfile.ScanlineSync3dEnabled;
             }
 

@@ -55,8 +55,11 @@ namespace FixManager
                     helix.fillComboBoxHotkeys();
                     currentHotkeyIndex = comboBox_Hotkeys.SelectedIndex;
                     helix.createAndSetHotkeyGui(currentHotkeyIndex);
-                    CustomDialog customDialog = new CustomDialog((string)FindResource("IniReset"), DialogButtons.OK, 404u, 216u);
-                    customDialog.ShowDialog();
+                    if (showSuccessDialog)
+                    {
+                        CustomDialog customDialog = new CustomDialog((string)FindResource("IniReset"), DialogButtons.OK, 404u, 216u);
+                        customDialog.ShowDialog();
+                    }
                     return;
                 }
                 else if (currentFixProfile.WrapperType == WrapperType.Helixmod_DX9_old)
@@ -84,8 +87,11 @@ namespace FixManager
                     helixOld.fillComboBoxHotkeys();
                     currentHotkeyIndex = comboBox_Hotkeys.SelectedIndex;
                     helixOld.createAndSetHotkeyGui(currentHotkeyIndex);
-                    CustomDialog customDialog = new CustomDialog((string)FindResource("IniReset"), DialogButtons.OK, 404u, 216u);
-                    customDialog.ShowDialog();
+                    if (showSuccessDialog)
+                    {
+                        CustomDialog customDialog = new CustomDialog((string)FindResource("IniReset"), DialogButtons.OK, 404u, 216u);
+                        customDialog.ShowDialog();
+                    }
                     return;
                 }
                 else if (currentFixProfile.WrapperType == WrapperType._3dmigoto_DX11 || currentFixProfile.WrapperType == WrapperType._3dmigoto_DX10 || currentFixProfile.WrapperType == WrapperType.Geo11)
@@ -166,8 +172,11 @@ namespace FixManager
                     openGlWrapper.fillComboBoxHotkeys();
                     currentHotkeyIndex = comboBox_Hotkeys.SelectedIndex;
                     openGlWrapper.createAndSetHotkeyGui(currentHotkeyIndex);
-                    CustomDialog customDialog = new CustomDialog((string)FindResource("IniReset"), DialogButtons.OK, 404u, 216u);
-                    customDialog.ShowDialog();
+                    if (showSuccessDialog)
+                    {
+                        CustomDialog customDialog = new CustomDialog((string)FindResource("IniReset"), DialogButtons.OK, 404u, 216u);
+                        customDialog.ShowDialog();
+                    }
                     return;
                 }
                 else
@@ -657,14 +666,14 @@ namespace FixManager
                 return;
             }
             DirectoryInfo res = new DirectoryInfo(dialog.SelectedPath);
-            if (this.textBox_InstallDirName.Text.IndexOf(res.Name, StringComparison.OrdinalIgnoreCase) == -1)
+            if (!this.textBox_InstallDirName.Text.Split(',').Select(x => x.Trim()).Contains(res.Name, StringComparer.OrdinalIgnoreCase))
             {
                 if (!string.IsNullOrEmpty(this.textBox_InstallDirName.Text))
                 {
                     this.textBox_InstallDirName.Text += ", ";
                 }
                 this.textBox_InstallDirName.Text += res.Name;
-                this.textBox_InstallDirName.ToolTip += res.Name;
+                this.textBox_InstallDirName.ToolTip = this.textBox_InstallDirName.Text;
             }
         }
 

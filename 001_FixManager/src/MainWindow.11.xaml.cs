@@ -659,13 +659,13 @@ namespace FixManager
                 return;
             }
             string filename = System.IO.Path.GetFileName(openFileDialog.FileName);
-            if (textBox_GameLauncherExe.Text.IndexOf(filename, StringComparison.OrdinalIgnoreCase) == -1)
+            if (!Array.Exists(textBox_GameLauncherExe.Text.Split(','), x => string.Equals(x.Trim(), filename, StringComparison.OrdinalIgnoreCase)))
             {
                 if (!string.IsNullOrEmpty(textBox_GameLauncherExe.Text))
                     textBox_GameLauncherExe.Text += ", ";
 
                 textBox_GameLauncherExe.Text += filename;
-                textBox_GameLauncherExe.ToolTip += filename;
+                textBox_GameLauncherExe.ToolTip = textBox_GameLauncherExe.Text;
             }
         }
 

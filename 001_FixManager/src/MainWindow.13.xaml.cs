@@ -161,7 +161,7 @@ namespace FixManager
 
                     if (!string.IsNullOrEmpty(pcGamingWikiData))
                     {
-                        pcGamingWikiData = pcGamingWikiData.Trim().Replace(" ", "%20");
+                        pcGamingWikiData = Uri.EscapeDataString(pcGamingWikiData.Trim());
 
                         using (WebClient webClient = new WebClient())
                         {
@@ -209,7 +209,7 @@ namespace FixManager
                         using (WebClient webClient = new WebClient())
                         {
                             string wikipediaGameTitleApiQuery =
-                                $"{wikipediaApiUrl}?action=query&titles={gameTitle}&format=json&formatversion=2&prop=revisions&rvprop=content";
+                                $"{wikipediaApiUrl}?action=query&titles={Uri.EscapeDataString(gameTitle)}&format=json&formatversion=2&prop=revisions&rvprop=content";
 
                             string wikipediaGameTitleApiResult = webClient.DownloadString(wikipediaGameTitleApiQuery);
 
@@ -231,7 +231,7 @@ namespace FixManager
                                         Console.WriteLine("Game title corrected from " + gameTitle + " to: " + wikipediaGameTitleData + " (API: Wikipedia)");
 
                                     wikipediaGameTitleApiQuery =
-                                        $"{wikipediaApiUrl}?action=query&titles={wikipediaGameTitleData}&format=json&formatversion=2&prop=revisions&rvprop=content";
+                                        $"{wikipediaApiUrl}?action=query&titles={Uri.EscapeDataString(wikipediaGameTitleData)}&format=json&formatversion=2&prop=revisions&rvprop=content";
                                     wikipediaGameTitleApiResult = webClient.DownloadString(wikipediaGameTitleApiQuery);
                                 }
                                 else

@@ -69,6 +69,8 @@ namespace FixManager
          button_Play3D.IsEnabled = true;
          button_PlayVR.IsEnabled = true;
 
+         btnUpdateFix.IsEnabled = true;
+
          if (lastStartedFixProfile?.RenderApi != RenderApi.DirectX12)
             buttonFix.IsEnabled = true;
       }

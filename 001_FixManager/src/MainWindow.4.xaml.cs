@@ -106,6 +106,7 @@ namespace FixManager
 
 			}
 			catch (Exception ex) {
+				Helpers.VisionHelper.LogError(ex);
 				this.Closing -= this.myWindow_Closing;
 				Application.Current.Shutdown();
 			}
@@ -264,7 +265,7 @@ namespace FixManager
 				}
 			}
 
-			if (Regex.Match(extension, @"jpg|jpeg|png|gif|bmp|ico", RegexOptions.IgnoreCase).Success == false && textBox_IconPath.Text != "") {
+			if (Regex.Match(extension, @"^\.(jpg|jpeg|png|gif|bmp|ico)$", RegexOptions.IgnoreCase).Success == false && textBox_IconPath.Text != "") {
 				var dialog = new CustomDialog("Error: only .jpg, .jpeg, .png, .bmp, .gif and .ico files allowed.", DialogButtons.OK, 404, 216);
 				dialog.ShowDialog();
 				return false;

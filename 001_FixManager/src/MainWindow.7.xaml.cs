@@ -28,9 +28,8 @@ namespace FixManager
     /// </summary>
     public partial class MainWindow : Window
     {
-        private async Task ReplaceHyperlinksWithImages(RichTextBox richtTextBox)
+        private async Task ReplaceHyperlinksWithImages(RichTextBox richtTextBox, FixProfile fixProfile)
         {
-            FixProfile fixProfile = (FixProfile) collectionView.CurrentItem;
             
             List<Paragraph> hyperlinkParagraphs = new List<Paragraph>();
             foreach (Block block in richtTextBox.Document.Blocks)
@@ -123,14 +122,16 @@ namespace FixManager
 
                                 }
                             }
-                            else
+                            if (!File.Exists(imageFilePath))
                             {
                                 if (Settings.Default.DownloadScreenshots)
                                 {
                                     Uri httpsImageUri = ReplaceWithHttps(hyperlink.NavigateUri);
                                     Console.WriteLine("Downloading Stereo image: " + hyperlink.NavigateUri);
-                                    WebClient webClient = new WebClient();
-                                    await webClient.DownloadFileTaskAsync(httpsImageUri, imageFilePath);
+                                    using (WebClient webClient = new WebClient())
+                                    {
+                                        await webClient.DownloadFileTaskAsync(httpsImageUri, imageFilePath);
+                                    }
                                 }
                             }
 
@@ -325,7 +326,7 @@ namespace FixManager
 										}
 										using (System.IO.FileStream fileStream = new System.IO.FileStream(descriptionTextPath, System.IO.FileMode.Create))
 										{
-											textRange.Save(fileStream, DataFormats.Xaml);
+											textRange.Save(fileStream, DataFormats.Text);
 										}
 									}
 								}
@@ -341,7 +342,7 @@ namespace FixManager
 									VisionHelper.LogError(ex);
 								}
 								
-								await ReplaceHyperlinksWithImages(rtbFixDescription);
+								await ReplaceHyperlinksWithImages(rtbFixDescription, fixProfile);
 
 							}
 							catch (Exception ex)
@@ -409,10 +410,11 @@ namespace FixManager
                 if (File.Exists(descriptionFilePath))
                 {
                     
-                    FileStream fileStream = new FileStream(descriptionFilePath, FileMode.Open);
-                    TextRange textRange = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
-                    textRange.Load(fileStream, DataFormats.Xaml);
-                    fileStream.Close();
+                    using (FileStream fileStream = new FileStream(descriptionFilePath, FileMode.Open))
+                    {
+                        TextRange textRange = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
+                        textRange.Load(fileStream, DataFormats.Xaml);
+                    }
 
                     if (!string.IsNullOrEmpty(fixProfile.WebLink) && Settings.Default.ShowImportantFixInfo)
                     {
@@ -422,7 +424,7 @@ namespace FixManager
                         BlogTextSeparator.Visibility = Visibility.Collapsed;  
                     }
 
-                    if (tab != "edit") await ReplaceHyperlinksWithImages(richTextBox);
+                    if (tab != "edit") await ReplaceHyperlinksWithImages(richTextBox, fixProfile);
                 }
                 else
                 {
@@ -430,10 +432,11 @@ namespace FixManager
                     if (File.Exists(rtfFilePath))
                     {
 
-                        FileStream fileStream = new FileStream(rtfFilePath, FileMode.Open);
-                        TextRange textRange = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
-                        textRange.Load(fileStream, DataFormats.Rtf);
-                        fileStream.Close();
+                        using (FileStream fileStream = new FileStream(rtfFilePath, FileMode.Open))
+                        {
+                            TextRange textRange = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
+                            textRange.Load(fileStream, DataFormats.Rtf);
+                        }
 
                         if (!string.IsNullOrEmpty(fixProfile.WebLink) && Settings.Default.ShowImportantFixInfo)
                         {
@@ -443,7 +446,7 @@ namespace FixManager
                             BlogTextSeparator.Visibility = Visibility.Collapsed;  
                         }
                         
-                        if (tab != "edit") await ReplaceHyperlinksWithImages(richTextBox);
+                        if (tab != "edit") await ReplaceHyperlinksWithImages(richTextBox, fixProfile);
                         CorrectParagraphMargin(richTextBox);
 
                     }
@@ -452,10 +455,11 @@ namespace FixManager
                         if (File.Exists(textFilePath))
                         {
 
-                            FileStream fileStream = new FileStream(textFilePath, FileMode.Open);
-                            TextRange textRange = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
-                            textRange.Load(fileStream, DataFormats.Text);
-                            fileStream.Close();
+                            using (FileStream fileStream = new FileStream(textFilePath, FileMode.Open))
+                            {
+                                TextRange textRange = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
+                                textRange.Load(fileStream, DataFormats.Text);
+                            }
 
                             if (!string.IsNullOrEmpty(fixProfile.WebLink) && Settings.Default.ShowImportantFixInfo)
                             {

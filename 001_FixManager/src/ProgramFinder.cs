@@ -96,7 +96,7 @@ namespace FixManager {
 					Rtss.RtssPath = Path.GetDirectoryName(Rtss.RtssExePath);
 
 					FileVersionInfo expVersionInfo = FileVersionInfo.GetVersionInfo(defaultPath);
-					if( !string.IsNullOrEmpty(expVersionInfo.FileVersion) ) {
+					if( !string.IsNullOrEmpty(expVersionInfo.ProductVersion) ) {
 						string version = expVersionInfo.ProductVersion.Replace(" ", string.Empty).Replace(",", ".");
 						Match versionMatch = Regex.Match(version, @"^[0-9]+\.[0-9]+\.[0-9]+", RegexOptions.IgnoreCase);
 						if( versionMatch.Success ) {
@@ -195,12 +195,13 @@ namespace FixManager {
 			string gameUserSettings = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"EpicGamesLauncher\Saved\Config\Windows\GameUserSettings.ini");
 			string epicInstallPath = "";
 			if( File.Exists(gameUserSettings) ) {
-				StreamReader streamReader = new StreamReader(gameUserSettings);
-				string line = "";
-				while( (line = streamReader.ReadLine()) != null ) {
-					if( line.StartsWith("DefaultAppInstallLocation=") ) {
-						epicInstallPath = line.Replace("DefaultAppInstallLocation=", string.Empty);
-						break;
+				using( StreamReader streamReader = new StreamReader(gameUserSettings) ) {
+					string line = "";
+					while( (line = streamReader.ReadLine()) != null ) {
+						if( line.StartsWith("DefaultAppInstallLocation=") ) {
+							epicInstallPath = line.Replace("DefaultAppInstallLocation=", string.Empty);
+							break;
+						}
 					}
 				}
 

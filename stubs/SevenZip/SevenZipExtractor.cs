@@ -31,7 +31,7 @@ namespace SevenZip
         }
     }
 
-    public class SevenZipExtractor : SevenZipBase
+    public class SevenZipExtractor : SevenZipBase, IDisposable
     {
         private readonly string archiveFullFileName;
 
@@ -70,6 +70,11 @@ namespace SevenZip
                 }
                 Raise(context, () => ExtractionFinished?.Invoke(this, EventArgs.Empty));
             });
+        }
+
+        /// <summary>The archive is opened and closed within the extraction, so nothing is left to release.</summary>
+        public void Dispose()
+        {
         }
 
         private static void Raise(SynchronizationContext context, Action raise)

@@ -609,6 +609,7 @@ namespace FixManager.Helpers
                         }
 
                         globalDriverProfile.SetSetting(GsyncAppMode.SettingId, GsyncAppMode.Values.Off);
+                        globalDriverProfile.SetSetting(GsyncGlobalMode.SettingId, GsyncGlobalMode.Values.Off);
                         globalDriverProfile.SetSetting(GsyncAppState.SettingId, GsyncAppState.Values.ULMB);
                         break;
 

@@ -33,6 +33,7 @@ namespace FixManager.Helpers
                     config["Framerate"]["Limit"] = frameRateLimit.ToString();
                     parser.WriteFile(xmlFilePath, config);
                     if (oldFramerateLimit != config["Framerate"]["Limit"]) { CloseRTSS(); }
+                    return true;
                 }
             }
             return false;

@@ -377,7 +377,7 @@ namespace FixManager.Helpers
                 if ((index = cleanName.IndexOf("update ", StringComparison.OrdinalIgnoreCase)) > 0) cleanName = cleanName.Substring(0, index);
                 if ((index = cleanName.IndexOf(" complete", StringComparison.OrdinalIgnoreCase)) > 0) cleanName = cleanName.Substring(0, index);
                 if ((index = cleanName.IndexOf(" edition", StringComparison.OrdinalIgnoreCase)) > 0) cleanName = cleanName.Substring(0, index);
-                if ((index = cleanName.IndexOf("tom clancy's ", StringComparison.OrdinalIgnoreCase)) >= 0) cleanName = cleanName.Substring(13);
+                if ((index = cleanName.IndexOf("tom clancy's ", StringComparison.OrdinalIgnoreCase)) >= 0) cleanName = cleanName.Remove(index, 13);
                 cleanName = cleanName.Replace("ä", "a") //&auml;
                     .Replace("ö", "o") //&ouml;
                     .Replace("ü", "u") //&uuml;

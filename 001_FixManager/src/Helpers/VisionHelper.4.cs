@@ -749,6 +749,7 @@ namespace FixManager.Helpers
         }
         private void sevenZipExctractor_ExtractionFinished(object sender, EventArgs e)
         {
+            ((SevenZipExtractor)sender).Dispose();
             extractSevenZipArchiveItem();
         }
 

@@ -242,12 +242,12 @@ namespace FixManager.Helpers
                 int commentChar = iniData.IndexOf(";");
                 int closingBracket = iniData.IndexOf("]") + 1;
 
-                if (hashTag < 0)
+                if (hashTag < 0 || (doubleSlash >= 0 && doubleSlash < hashTag))
                 {
                     hashTag = doubleSlash;
                 }
 
-                if (hashTag < 0)
+                if (hashTag < 0 || (commentChar >= 0 && commentChar < hashTag))
                 {
                     hashTag = commentChar;
                 }

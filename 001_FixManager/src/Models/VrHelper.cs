@@ -86,6 +86,7 @@ namespace FixManager.Models
                 return vrState;
             } catch (Exception e) {
                 VisionHelper.LogError(e);
+                vrState.AddError(VrError.SteamVrNotInitialized);
 
                 OpenVRApiModule.OculusVr.Close();
                 OpenVRApiModule.SteamVR.Close();

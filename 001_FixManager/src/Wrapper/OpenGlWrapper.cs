@@ -444,7 +444,7 @@ namespace FixManager.Wrapper
 
       FixProfile fixProfile = (FixProfile)myWindow.collectionView.CurrentItem;
       if (!isOpenGlWrapperVersionSmallerThanVersionB(fixProfile.WrapperVersion, "6.12"))
-        this.hotkeys[hotkeyIndex].presets[0].constants = new List<Const>
+        ps.constants = new List<Const>
         {
           new Const("x", "-1.0"),
           new Const("y", "-1.0"),

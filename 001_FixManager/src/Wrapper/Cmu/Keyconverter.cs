@@ -225,7 +225,7 @@ namespace FixManager.Wrapper.Cmu
 
 			if (keyName.Length == 1)
 			{
-				return (ConvertToVirtualKey(VkKeyScan(keyName.ToLower().ToCharArray()[0])));
+				return (ConvertToVirtualKey(VkKeyScan(keyName.ToLower().ToCharArray()[0]) & 0xFF));
 			}
 
 			// Check if it is a defined enum value
