@@ -598,6 +598,7 @@ namespace FixManager
                         {
                             VisionHelper.LogError(e);
                             Console.WriteLine("DB error: data could not be sent to server.");
+                            connection.CloseConnection();
                         }
                     }
                     

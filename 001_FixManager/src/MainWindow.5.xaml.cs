@@ -452,6 +452,7 @@ namespace FixManager
                     catch (Exception ex)
                     {
                         VisionHelper.LogError(ex);
+                        return;
                     }
                     try
                     {

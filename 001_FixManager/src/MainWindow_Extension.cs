@@ -544,7 +544,7 @@ namespace FixManager
 
                 bitmapImage.EndInit();
                 fixState_Icon.Source = bitmapImage;
-                RenderOptions.SetBitmapScalingMode(bitmapImage, BitmapScalingMode.NearestNeighbor);
+                RenderOptions.SetBitmapScalingMode(fixState_Icon, BitmapScalingMode.NearestNeighbor);
 
             }
         }

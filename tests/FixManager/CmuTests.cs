@@ -89,6 +89,11 @@ namespace Tests.FixManager
                 Assert.Equal("false", written["General"]["AutoStart"]);
                 Assert.Equal("0.8", written["General"]["2DDConvergence"]);
                 Assert.Equal("true", written["General"]["2DDEnableUpdates"]);
+
+                // a file without notes is loaded as well
+                general.RefreshProperties(parser.ReadFile(files.Write("second.ini", "[General]\nGameExecutable = \"Other.exe\"\n")));
+                Assert.Equal("Other.exe", general.GameExecutable);
+                Assert.Equal("", general._2DD_Notes);
             }
         }
 

@@ -59,6 +59,16 @@ namespace Tests.FixManager
         }
 
         [Fact]
+        public void DriverProfiles_listContainsString_FindsAnExeOfTheListByItsWholeName()
+        {
+            var executables = new System.Collections.Generic.List<string> { "witcher3.exe" };
+            var driverProfilesHelper = TestFiles.WithoutConstructor<DriverProfilesHelper>();
+
+            Assert.True(driverProfilesHelper.listContainsString(executables, "Witcher3.exe"));
+            Assert.False(driverProfilesHelper.listContainsString(executables, "3.exe"));
+        }
+
+        [Fact]
         public void GeforceDriverFileName_NamesWindows11FromThe471DriversOn()
         {
             Assert.Equal("425.31-desktop-win10-64bit-international-whql.exe", DriverUpdate.GetGeforceDriverFileName(42531, false));

@@ -47,10 +47,10 @@ namespace Tests.FixManager
         }
 
         [Theory]
-        [InlineData((ushort)0x014C, FileArchitecture.x32)]
-        [InlineData((ushort)0x8664, FileArchitecture.x64)]
-        [InlineData((ushort)0xAA64, FileArchitecture.Unknown)]
-        public void getFileArchitecture_ReadsTheMachineOfThePeHeader(ushort machine, FileArchitecture architecture)
+        [InlineData((ushort)0x014C, "x32")]
+        [InlineData((ushort)0x8664, "x64")]
+        [InlineData((ushort)0xAA64, "Unknown")]
+        public void getFileArchitecture_ReadsTheMachineOfThePeHeader(ushort machine, string architecture)
         {
             using (var files = new TestFiles())
             {
@@ -64,7 +64,7 @@ namespace Tests.FixManager
                 File.WriteAllBytes(path, exe);
 
                 var visionHelper = TestFiles.WithoutConstructor<VisionHelper>();
-                Assert.Equal(architecture, visionHelper.getFileArchitecture(path));
+                Assert.Equal(architecture, visionHelper.getFileArchitecture(path).ToString());
             }
         }
 
@@ -76,6 +76,23 @@ namespace Tests.FixManager
                 var visionHelper = TestFiles.WithoutConstructor<VisionHelper>();
                 Assert.Equal(FileArchitecture.Unknown, visionHelper.getFileArchitecture(files.Write("readme.exe", new string('x', 200))));
                 Assert.Equal(FileArchitecture.Unknown, visionHelper.getFileArchitecture(Path.Combine(files.Folder, "missing.exe")));
+            }
+        }
+
+        [Fact]
+        public void getWrapperInfo_KnowsA3DMigotoDllWithoutProductNameByItsSize()
+        {
+            using (var files = new TestFiles())
+            {
+                var visionHelper = TestFiles.WithoutConstructor<VisionHelper>();
+                visionHelper.knownHelixmodVersions = new List<WrapperInfo>();
+                visionHelper.known3dmigotoVersions = new List<WrapperInfo>();
+                visionHelper.initialize3dmigotoVersions();
+
+                WrapperInfo wrapperInfo = visionHelper.getWrapperInfo(files.Write("d3d11.dll", new string('x', 918528)));
+
+                Assert.Equal("0.99.25", wrapperInfo.Version);
+                Assert.Equal(WrapperType._3dmigoto_DX11_old, wrapperInfo.WrapperType);
             }
         }
 
@@ -129,16 +146,18 @@ namespace Tests.FixManager
             }
         }
 
-        [Fact]
-        public void setConfigIniPaths_FindsTheDefaultAndCustomIniOfAGeo11Fix()
+        [Theory]
+        [InlineData("Geo11", "d3dx")]
+        [InlineData("VulkanWrapper", "Vk3DVision")]
+        public void setConfigIniPaths_FindsTheDefaultAndCustomIniOfTheFix(string wrapperType, string iniName)
         {
             using (var files = new TestFiles())
             {
                 var visionHelper = TestFiles.WithoutConstructor<VisionHelper>();
                 visionHelper.relIniPath = "ini_files";
-                string defaultIni = files.Write(Path.Combine("ini_files", "d3dx.ini"), "[Constants]");
-                string customIni = files.Write(Path.Combine("ini_files", "d3dx_custom.ini"), "[Constants]");
-                var fixProfile = new FixProfile { FixProfilePath = files.Folder, WrapperType = WrapperType.Geo11 };
+                string defaultIni = files.Write(Path.Combine("ini_files", iniName + ".ini"), "[Constants]");
+                string customIni = files.Write(Path.Combine("ini_files", iniName + "_custom.ini"), "[Constants]");
+                var fixProfile = new FixProfile { FixProfilePath = files.Folder, WrapperType = (WrapperType)Enum.Parse(typeof(WrapperType), wrapperType) };
 
                 visionHelper.setConfigIniPaths(fixProfile);
 

@@ -21,6 +21,18 @@ namespace Tests.FixManager
             }
         }
 
+        [Fact]
+        public void resolvePlaceHolderInPath_FindsTheFolderAndTheFileOfThePlaceHolders()
+        {
+            using (var files = new TestFiles())
+            {
+                string iniPath = files.Write(System.IO.Path.Combine("Saves", "76561198000000000", "Config", "user_76561198000000000.ini"), "Stereo=0");
+                string pathWithPlaceHolders = System.IO.Path.Combine(files.Folder, "Saves", GameConfigConstants.PathPlaceHolder, "Config", "user_" + GameConfigConstants.fileNamePlaceHolder + ".ini");
+
+                Assert.Equal(iniPath, visionHelper.resolvePlaceHolderInPath(pathWithPlaceHolders));
+            }
+        }
+
         [Theory]
         [InlineData("ResolutionWidth = 1920", "ResolutionWidth", "1920")]
         [InlineData("r_fullscreen 1", "r_fullscreen", "1")]

@@ -48,7 +48,7 @@ namespace Tests.FixManager
         [Fact]
         public void ConvertToXamlCode_KeepsBrokenHtmlWellFormed_AndTheOldDownloadLinkWithoutAnArchive()
         {
-            var post = new Post { Title = "T", Content = "<b>bold <i>both</b> rest</i> <u>open<p>a < b</p><a href=\"http://site.example/page.html\">page</a>" };
+            var post = new Post { Title = "T", Content = "<b>bold <i>both</b> rest</i> <!-- more --><u>open<p>a < b</p><a href=\"http://site.example/page.html\">page</a>" };
             string downloadLink = "http://old.example/Fix.7z";
             string title = "";
 

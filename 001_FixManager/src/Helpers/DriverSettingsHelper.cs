@@ -76,7 +76,7 @@ namespace FixManager.Helpers
             }
 
             //Monitor Techonolgie
-            if(fixProfile != null && activeDisplayProfile.ScanlineSync2dEnabled && activeDisplayProfile.ScanlineIndex2d != "Off")
+            if(fixProfile != null && activeDisplayProfile.ScanlineSync2dEnabled && activeDisplayProfile.ScanlineIndex2d != "Off" && activeDisplayProfile.ScanlineIndex2d != "0")
             {
                 // disable monitor technology settings for scanline sync
                 settingFilled = true;
@@ -458,6 +458,7 @@ namespace FixManager.Helpers
                         {
                             process.WaitForExit();
                         }
+                        process.Dispose();
                     }
                 }
                 catch(Exception ex)
@@ -475,6 +476,7 @@ namespace FixManager.Helpers
                         var process = new Process() { StartInfo = { FileName = nipInspectorPath, Arguments = "\"" + nipGeneratedFilepath + "\" -silent", WorkingDirectory = Path.GetDirectoryName(nipInspectorPath) } };
                         process.Start();
                         process.WaitForExit();
+                        process.Dispose();
                     }
                 }
                 catch (Exception ex)
@@ -496,6 +498,7 @@ namespace FixManager.Helpers
                 var process = new Process() { StartInfo = { FileName = nipInspectorPath, Arguments = "\"" + nipFilePath + "\" -silent", WorkingDirectory = Path.GetDirectoryName(nipInspectorPath) } };
                 process.Start();
                 process.WaitForExit();
+                process.Dispose();
             }
         }
 
@@ -510,6 +513,7 @@ namespace FixManager.Helpers
                 var process = new Process() { StartInfo = { FileName = nipInspectorPath, Arguments = "\"" + fixProfile.NipFilePath2D + "\" -silent", WorkingDirectory = Path.GetDirectoryName(nipInspectorPath) } };
                 process.Start();
                 process.WaitForExit();
+                process.Dispose();
             }
         }
 
@@ -524,6 +528,7 @@ namespace FixManager.Helpers
                 var process = new Process() { StartInfo = { FileName = nipInspectorPath, Arguments = "\"" + fixProfile.NipFilePath3D + "\" -silent", WorkingDirectory = Path.GetDirectoryName(nipInspectorPath) } };
                 process.Start();
                 process.WaitForExit();
+                process.Dispose();
             }
         }
 

@@ -204,6 +204,7 @@ namespace FixManager.Helpers
                 rtssAppProcess.StartInfo.FileName = RtssExePath;
                 rtssAppProcess.StartInfo.WorkingDirectory = Path.GetDirectoryName(RtssExePath);
                 rtssAppProcess.Start();
+                rtssAppProcess.Dispose();
             }
             catch (Exception ex)
             {

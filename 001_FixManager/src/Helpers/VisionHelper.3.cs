@@ -234,7 +234,7 @@ namespace FixManager.Helpers
                             return;
                         }
                     }
-                    else
+                    if (fixProfile.GameRootPath != defaultInstallPath)
                     {
                         toolExePath = Path.Combine(fixProfile.GameRootPath, "bin", fixProfile.ToolExe);
                         if (File.Exists(toolExePath))

@@ -659,6 +659,7 @@ namespace FixManager.Helpers
 
                     p.Start();
                     p.WaitForExit();
+                    p.Dispose();
                 }
 
                 if (File.Exists(outBitmapFile))
@@ -743,6 +744,7 @@ namespace FixManager.Helpers
                     p.StartInfo.WorkingDirectory = Path.GetDirectoryName(rhPath);
                     p.Start();
                     p.WaitForExit();
+                    p.Dispose();
 
                     Process p2 = new Process();
                     p2.StartInfo.FileName = rhPath;
@@ -762,6 +764,7 @@ namespace FixManager.Helpers
                     p2.StartInfo.WorkingDirectory = Path.GetDirectoryName(rhPath);
                     p2.Start();
                     p2.WaitForExit();
+                    p2.Dispose();
                 }
 
                 if (File.Exists(outNv3DVisionDllPath) && File.Exists(outNv3DVision64DllPath))
@@ -824,6 +827,7 @@ namespace FixManager.Helpers
                     catch (Exception e)
                     {
                         LogError(e);
+                        return;
                     }
                 }
 

@@ -114,6 +114,7 @@ namespace FixManager.Helpers
                         Console.WriteLine("Wait for exit");
                         proc.WaitForExit();
                     }
+                    proc.Dispose();
 
                     return true;
                 }

@@ -149,8 +149,9 @@ namespace FixManager.Helpers
             try
             {
                 using (var searcher = new ManagementObjectSearcher("SELECT Name FROM Win32_PnPEntity WHERE " + condition))
+                using (var devices = searcher.Get())
                 {
-                    return searcher.Get().Count > 0;
+                    return devices.Count > 0;
                 }
             }
             catch (Exception e)

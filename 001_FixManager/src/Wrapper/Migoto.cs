@@ -791,7 +791,7 @@ namespace FixManager.Wrapper
 
             for (int index = 0; index < comboBox.Items.Count; ++index)   //suche die flag im vorhandenen Eintrag
             {
-                string hexInComboBox = Regex.Match(comboBox.Items[index].ToString(), hexString, RegexOptions.IgnoreCase).Value;
+                string hexInComboBox = Regex.Match(comboBox.Items[index].ToString(), @"\b" + Regex.Escape(hexString) + @"\b", RegexOptions.IgnoreCase).Value;
                 if (!string.IsNullOrEmpty(hexInComboBox))
                 {
                     Console.WriteLine("hex gefunden");

@@ -281,6 +281,7 @@ namespace FixManager.Wrapper.Cmu
 			//if cmu still running, wait for exit
 			if (currentCmuProc != null)
 				currentCmuProc.WaitForExit();
+			currentCmuProc?.Dispose();
 
 			//start only if allowed
 			if (StartAllowed(fixProfile))
@@ -312,6 +313,7 @@ namespace FixManager.Wrapper.Cmu
 								StartInfo = startInfo
 							};
 							cmuProc.Start();
+							cmuProc.Dispose();
 						}
 					}
 					catch (Exception ex)
