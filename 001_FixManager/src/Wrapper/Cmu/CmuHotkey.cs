@@ -100,7 +100,7 @@ namespace FixManager.Wrapper.Cmu
 		{
 			if (!string.IsNullOrEmpty(_IniData["Key_Settings"]?[IniKeyName]))
 			{
-				var newKeyString = _IniData["Key_Settings"][IniKeyName].Replace("NewKey(", string.Empty).Replace(")", string.Empty);
+				var newKeyString = _IniData["Key_Settings"][IniKeyName].Replace("NewKey(", string.Empty, StringComparison.OrdinalIgnoreCase).Replace(")", string.Empty);
 				var conponents = newKeyString.Split(',');
 				if (conponents.Length == 4)
 					return conponents[(int)keyComponent].Trim();
