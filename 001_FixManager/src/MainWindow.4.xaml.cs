@@ -31,19 +31,24 @@ namespace FixManager
 			try {
 				e.Cancel = true;
 
-				if (FixManager.Properties.Settings.Default.Disable3dModeOnClosing && ProgramSettings.Stereo3dState.StereoEnabled == true) {
-					await FixManager.Helpers.StereoHelper.SetDektopResolutionAsync(Model.PlayMode.None);
-					await FixManager.Helpers.StereoHelper.ToggleStereoOnStateAsync();
+				try {
+					if (FixManager.Properties.Settings.Default.Disable3dModeOnClosing && ProgramSettings.Stereo3dState.StereoEnabled == true) {
+						await FixManager.Helpers.StereoHelper.SetDektopResolutionAsync(Model.PlayMode.None);
+						await FixManager.Helpers.StereoHelper.ToggleStereoOnStateAsync();
 
-					await Helpers.DriverSettingsHelper.InstallGlobalDriverProfileAsync(null);
+						await Helpers.DriverSettingsHelper.InstallGlobalDriverProfileAsync(null);
+					}
+
+					SetFramerateLimit(0);
+					saveWindowSizeAndPosition();
+
+					//#### Re-Enable Steam Overlay ####
+					if (ProgramSettings.EnableSteamOverlay == "false") {
+						visionHelper.setSteamDllEnableState(true);
+					}
 				}
-
-				SetFramerateLimit(0);
-				saveWindowSizeAndPosition();
-
-				//#### Re-Enable Steam Overlay ####
-				if (ProgramSettings.EnableSteamOverlay == "false") {
-					visionHelper.setSteamDllEnableState(true);
+				catch (Exception ex) {
+					Helpers.VisionHelper.LogError(ex);
 				}
 
 				//#### Stop any overlays ####

@@ -1061,16 +1061,18 @@ namespace FixManager.Helpers
             {
                 foreach (FixProfile fixProfile in FixProfiles.Where(fixProfile => !string.IsNullOrEmpty(fixProfile.SteamAppId)))
                 {
-                    var command = new MySql.Data.MySqlClient.MySqlCommand(
+                    using (var command = new MySql.Data.MySqlClient.MySqlCommand(
                         "REPLACE INTO SteamDB (id, gameTitle, relativeExePath, gameLauncherExe, iconUrl, steamInstallDir) " +
-                        "VALUES (@id, @gameTitle, @relativeExePath, @gameLauncherExe, @iconUrl, @steamInstallDir)", connection.connection);
-                    command.Parameters.AddWithValue("@id", fixProfile.SteamAppId);
-                    command.Parameters.AddWithValue("@gameTitle", fixProfile.GameTitle);
-                    command.Parameters.AddWithValue("@relativeExePath", fixProfile.RelFixInstallPath);
-                    command.Parameters.AddWithValue("@gameLauncherExe", fixProfile.GameLauncherExe);
-                    command.Parameters.AddWithValue("@iconUrl", fixProfile.IconUrl);
-                    command.Parameters.AddWithValue("@steamInstallDir", fixProfile.InstallDirName);
-                    command.ExecuteNonQuery();
+                        "VALUES (@id, @gameTitle, @relativeExePath, @gameLauncherExe, @iconUrl, @steamInstallDir)", connection.connection))
+                    {
+                        command.Parameters.AddWithValue("@id", fixProfile.SteamAppId);
+                        command.Parameters.AddWithValue("@gameTitle", fixProfile.GameTitle);
+                        command.Parameters.AddWithValue("@relativeExePath", fixProfile.RelFixInstallPath);
+                        command.Parameters.AddWithValue("@gameLauncherExe", fixProfile.GameLauncherExe);
+                        command.Parameters.AddWithValue("@iconUrl", fixProfile.IconUrl);
+                        command.Parameters.AddWithValue("@steamInstallDir", fixProfile.InstallDirName);
+                        command.ExecuteNonQuery();
+                    }
                 }
             }
             finally
