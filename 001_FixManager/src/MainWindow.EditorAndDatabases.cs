@@ -141,7 +141,7 @@ namespace FixManager
         {
             Span span = new Span();             
             span.Inlines.AddRange(link.Inlines.ToArray<Inline>());            
-            return (Inline)span;
+            return span;
         }
 
         private void button_GlobalUpdateMigoto_Click(object sender, RoutedEventArgs e)

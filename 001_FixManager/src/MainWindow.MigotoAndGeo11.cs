@@ -76,7 +76,7 @@ namespace FixManager
             if (playMode == PlayMode.Normal2D)
             {
                 if (Properties.Settings.Default.ShowDriverHackWarning)
-                    flag = new CustomDialog(this.TryFindResource((object)"DriverRestore2d").ToString(), DialogButtons.YesNo)
+                    flag = new CustomDialog(this.TryFindResource("DriverRestore2d").ToString(), DialogButtons.YesNo)
                     {
                         Width = 600.0,
                         Height = 400.0
@@ -93,7 +93,7 @@ namespace FixManager
                 if (fixProfile.RenderApi != RenderApi.DirectX11)
                 {
                     if (Properties.Settings.Default.ShowDriverHackWarning)
-                        flag = new CustomDialog((string)this.TryFindResource((object)"GlobalDriverHackNotRecommendedNoneDx11"), DialogButtons.YesNo)
+                        flag = new CustomDialog((string)this.TryFindResource("GlobalDriverHackNotRecommendedNoneDx11"), DialogButtons.YesNo)
                         {
                             Width = 600.0,
                             Height = 400.0
@@ -103,10 +103,10 @@ namespace FixManager
                     DriverUpdate.TryUndoGeforceDriverHackInWinDriverStore();
                     ProgramSettings.Stereo3dState.Refresh();
                 }
-                else if (fixProfile.WrapperType == WrapperType.Helixmod_DX11 && !Properties.Settings.Default.UseGlobalDriverHack && (ProgramSettings.Stereo3dState.GlobalDriverHackEnabled && fixProfile.Allow3dFixInstallation == (byte)1) && fixProfile.Allow3dMigotoUpdate == (byte)1)
+                else if (fixProfile.WrapperType == WrapperType.Helixmod_DX11 && !Properties.Settings.Default.UseGlobalDriverHack && (ProgramSettings.Stereo3dState.GlobalDriverHackEnabled && fixProfile.Allow3dFixInstallation == 1) && fixProfile.Allow3dMigotoUpdate == 1)
                 {
                     if (Properties.Settings.Default.ShowDriverHackWarning)
-                        flag = new CustomDialog((string)this.TryFindResource((object)"GlobalDriverHackNotRecommended"), DialogButtons.YesNo)
+                        flag = new CustomDialog((string)this.TryFindResource("GlobalDriverHackNotRecommended"), DialogButtons.YesNo)
                         {
                             Width = 600.0,
                             Height = 450.0
@@ -130,14 +130,14 @@ namespace FixManager
                 bool DriverHackNeeded = false;
                 if (fixProfile.WrapperType == WrapperType.Geo11)
                     DriverHackNeeded = true;
-                if (!Properties.Settings.Default.UseGlobalDriverHack && (fixProfile.Allow3dFixInstallation == (byte)0 || fixProfile.Allow3dMigotoUpdate == (byte)0 || fixProfile.WrapperType == WrapperType.Helixmod_DX11))
+                if (!Properties.Settings.Default.UseGlobalDriverHack && (fixProfile.Allow3dFixInstallation == 0 || fixProfile.Allow3dMigotoUpdate == 0 || fixProfile.WrapperType == WrapperType.Helixmod_DX11))
                       DriverHackNeeded = true;
                 if (ProgramSettings.Stereo3dState.GlobalDriverHackEnabled && DriverHackNeeded)
                   return true;
-                if (Properties.Settings.Default.ShowDriverHackWarning && !Properties.Settings.Default.VrModeEnabled || (int)fixProfile.WarnMultiplayerOnline == 1) {
-                    string text = (string)this.TryFindResource((object)"DriverHackPlay3d");
+                if (Properties.Settings.Default.ShowDriverHackWarning && !Properties.Settings.Default.VrModeEnabled || fixProfile.WarnMultiplayerOnline == 1) {
+                    string text = (string)this.TryFindResource("DriverHackPlay3d");
                     if (Properties.Settings.Default.UseGlobalDriverHack || DriverHackNeeded)
-                        text = (string)this.TryFindResource((object)"DriverHack3d");
+                        text = (string)this.TryFindResource("DriverHack3d");
                     flag = new CustomDialog(text, DialogButtons.YesNo)
                     {
                         Width = 600.0,
@@ -151,7 +151,7 @@ namespace FixManager
                                 DriverUpdate.ShowErrorDialog("Win10GeforceFixInstallationFailed");
                                 return false;
                             }
-                            if ((bool)new CustomDialog((string)this.TryFindResource((object)"FallBackToLocalDriverHack"), DialogButtons.YesNo)
+                            if (new CustomDialog((string)this.TryFindResource("FallBackToLocalDriverHack"), DialogButtons.YesNo)
                             {
                                 Width = 600.0,
                                 Height = 450.0
@@ -163,7 +163,7 @@ namespace FixManager
                     }
                     if (!Properties.Settings.Default.UseGlobalDriverHack && !DriverHackNeeded) {
                         if (!fixProfile.FixInstalled && fixProfile.DownloadUrls.Count > 0) {
-                            flag = new CustomDialog((string)this.TryFindResource((object)"DriverHackErrorFixNotInstalled"), DialogButtons.OK)
+                            flag = new CustomDialog((string)this.TryFindResource("DriverHackErrorFixNotInstalled"), DialogButtons.OK)
                             {
                                 Width = 600.0,
                                 Height = 450.0
@@ -189,7 +189,7 @@ namespace FixManager
                         }
                         catch (Exception ex) {
                             VisionHelper.LogError(ex);
-                            CustomDialog customDialog = new CustomDialog((string)this.myWindow.FindResource((object)"MigotoUpdateFailed"), DialogButtons.OK);
+                            CustomDialog customDialog = new CustomDialog((string)this.myWindow.FindResource("MigotoUpdateFailed"), DialogButtons.OK);
                             customDialog.ShowDialog();
                             return false;
                         }
@@ -394,7 +394,7 @@ namespace FixManager
                     }
                     else
                         this.SetNvidiaOutputMode(iniData, fixProfile);
-                    iniDataParser.WriteFile(path, iniData, (Encoding)null);
+                    iniDataParser.WriteFile(path, iniData, null);
                 }
             }
         }
@@ -412,29 +412,29 @@ namespace FixManager
                     IniParser.Model.IniData iniData = iniDataParser.ReadFile(path);
                     if (mode == PlayMode.VR)
                         iniData["Device"]["upscaling"] = "0";
-                    else if (NvApi.GetGeforceDriverVersion() <= 45206U && fixProfile.CompatibleToNvidiaDx11 == (byte)1)
+                    else if (NvApi.GetGeforceDriverVersion() <= 45206U && fixProfile.CompatibleToNvidiaDx11 == 1)
                     {
-                        if (fixProfile.EnableUpscalingNvidiaDx11 != (byte)0)
+                        if (fixProfile.EnableUpscalingNvidiaDx11 != 0)
                         {
-                            string str = fixProfile.EnableUpscalingNvidiaDx11 == (byte)1 ? "0" : "1";
+                            string str = fixProfile.EnableUpscalingNvidiaDx11 == 1 ? "0" : "1";
                             iniData["Device"]["upscaling"] = str;
                         }
                     }
-                    else if (fixProfile.CompatibleToNvidiaDx9 == (byte)1 && fixProfile.EnableUpscalingNvidiaDx9 != (byte)0)
+                    else if (fixProfile.CompatibleToNvidiaDx9 == 1 && fixProfile.EnableUpscalingNvidiaDx9 != 0)
                     {
-                        string str = fixProfile.EnableUpscalingNvidiaDx9 == (byte)1 ? "0" : "1";
+                        string str = fixProfile.EnableUpscalingNvidiaDx9 == 1 ? "0" : "1";
                         iniData["Device"]["upscaling"] = str;
                     }
-                    iniDataParser.WriteFile(path, iniData, (Encoding)null);
+                    iniDataParser.WriteFile(path, iniData, null);
                 }
             }
         }
 
         private void SetNvidiaOutputMode(IniParser.Model.IniData iniData, FixProfile fixProfile)
         {
-            if (NvApi.GetGeforceDriverVersion() <= 45206U && fixProfile.CompatibleToNvidiaDx11 == (byte)1)
+            if (NvApi.GetGeforceDriverVersion() <= 45206U && fixProfile.CompatibleToNvidiaDx11 == 1)
                 iniData["Device"]["direct_mode"] = "nvidia_dx11";
-            else if (fixProfile.CompatibleToNvidiaDx9 == (byte)1)
+            else if (fixProfile.CompatibleToNvidiaDx9 == 1)
                 iniData["Device"]["direct_mode"] = "nvidia_dx9";
             else
                 iniData["Device"]["direct_mode"] = "sbs";
@@ -442,11 +442,11 @@ namespace FixManager
 
         private bool IsNvidiaDx9Used(FixProfile fixProfile)
         {
-            if (fixProfile == null || fixProfile.UseGeo11Driver == (byte)0 || fixProfile.WrapperType != WrapperType.Geo11)
+            if (fixProfile == null || fixProfile.UseGeo11Driver == 0 || fixProfile.WrapperType != WrapperType.Geo11)
                 return false;
-            if (NvApi.GetGeforceDriverVersion() <= 45206U && fixProfile.CompatibleToNvidiaDx11 == (byte)1)
+            if (NvApi.GetGeforceDriverVersion() <= 45206U && fixProfile.CompatibleToNvidiaDx11 == 1)
                 return false;
-            return fixProfile.CompatibleToNvidiaDx9 == (byte)1;
+            return fixProfile.CompatibleToNvidiaDx9 == 1;
         }
  
         public void SetGeo11StereoDepth(FixProfile fixProfile, PlayMode mode)
@@ -461,7 +461,7 @@ namespace FixManager
                     FileIniDataParser iniDataParser = new FileIniDataParser();
                     IniParser.Model.IniData iniData = iniDataParser.ReadFile(path);
                     iniData["Stereo"]["dm_separation"] = ((int)slider_StereoSeparation.Value).ToString();
-                    iniDataParser.WriteFile(path, iniData, (Encoding)null);
+                    iniDataParser.WriteFile(path, iniData, null);
                 }
             }
         }
@@ -481,14 +481,14 @@ namespace FixManager
                     if (iniData["Constants"]?["pre persist convergence"] != null)
                     {
                         flag = true;
-                        iniData["Constants"]["pre persist convergence"] = fixProfile.Geo11ConvergenceValue.ToString("0.##########", (IFormatProvider)CultureInfo.InvariantCulture);
-                        iniDataParser.WriteFile(path1, iniData, (Encoding)null);
+                        iniData["Constants"]["pre persist convergence"] = fixProfile.Geo11ConvergenceValue.ToString("0.##########", CultureInfo.InvariantCulture);
+                        iniDataParser.WriteFile(path1, iniData, null);
                     }
                     if (iniData["Constants"]?["$convergence_preset"] != null)
                     {
                         flag = true;
-                        iniData["Constants"]["$convergence_preset"] = fixProfile.Geo11ConvergenceValue.ToString("0.##########", (IFormatProvider)CultureInfo.InvariantCulture);
-                        iniDataParser.WriteFile(path1, iniData, (Encoding)null);
+                        iniData["Constants"]["$convergence_preset"] = fixProfile.Geo11ConvergenceValue.ToString("0.##########", CultureInfo.InvariantCulture);
+                        iniDataParser.WriteFile(path1, iniData, null);
                     }
                 }
                 if (!flag)
@@ -498,8 +498,8 @@ namespace FixManager
                     {
                         FileIniDataParser iniDataParser = new FileIniDataParser();
                         IniParser.Model.IniData iniData = iniDataParser.ReadFile(path2);
-                        iniData["Stereo"]["dm_convergence"] = fixProfile.Geo11ConvergenceValue.ToString("0.##########", (IFormatProvider)CultureInfo.InvariantCulture);
-                        iniDataParser.WriteFile(path2, iniData, (Encoding)null);
+                        iniData["Stereo"]["dm_convergence"] = fixProfile.Geo11ConvergenceValue.ToString("0.##########", CultureInfo.InvariantCulture);
+                        iniDataParser.WriteFile(path2, iniData, null);
                     }
                     string path3 = System.IO.Path.Combine(wrapperPath, "d3dx.ini");
                     if (System.IO.File.Exists(path3))
@@ -507,8 +507,8 @@ namespace FixManager
                         FileIniDataParser iniDataParser = new FileIniDataParser();
                         IniParser.Model.IniData iniData = iniDataParser.ReadFile(path3);
                         iniData.Sections.AddSection("Profile");
-                        iniData["Profile"]["StereoConvergence"] = fixProfile.Geo11ConvergenceValue.ToString("0.##########", (IFormatProvider)CultureInfo.InvariantCulture);
-                        iniDataParser.WriteFile(path3, iniData, (Encoding)null);
+                        iniData["Profile"]["StereoConvergence"] = fixProfile.Geo11ConvergenceValue.ToString("0.##########", CultureInfo.InvariantCulture);
+                        iniDataParser.WriteFile(path3, iniData, null);
                     }
                 }
             }
@@ -530,7 +530,7 @@ namespace FixManager
                     {
                         flag = true;
                         iniData["Constants"]["$\\shaderfixes\\auto_convergence.ini\\auto_convergence_enabled"] = enableAutoConvergence.ToString();
-                        iniDataParser.WriteFile(path1, iniData, (Encoding)null);
+                        iniDataParser.WriteFile(path1, iniData, null);
                     }
                 }
                 if (!flag)
@@ -541,7 +541,7 @@ namespace FixManager
                         FileIniDataParser iniDataParser = new FileIniDataParser();
                         IniParser.Model.IniData iniData = iniDataParser.ReadFile(path2);
                         iniData["Stereo"]["dm_auto_convergence"] = enableAutoConvergence.ToString();
-                        iniDataParser.WriteFile(path2, iniData, (Encoding)null);
+                        iniDataParser.WriteFile(path2, iniData, null);
                     }
                 }
             }
@@ -555,9 +555,9 @@ namespace FixManager
             {
                 if ((fixProfile.WrapperType == WrapperType._3dmigoto_DX11) && (fixProfile.FixInstalled))
                 {
-                    if ((fixProfile.Allow3dMigotoUpdate == (byte)0) && !this.visionHelper.isSideBySideSupported(fixProfile))
+                    if ((fixProfile.Allow3dMigotoUpdate == 0) && !this.visionHelper.isSideBySideSupported(fixProfile))
                         return;
-                    if (fixProfile.Allow3dMigotoUpdate == (byte)1)
+                    if (fixProfile.Allow3dMigotoUpdate == 1)
                     {
                         if (activeDisplayProfile.Preferred3DFormat < 2 && !this.visionHelper.isSideBySideSupported(fixProfile))
                         {
@@ -569,7 +569,7 @@ namespace FixManager
                     if (flag)
                     {
                         string latest3dMigotoVersionNumber = VisionHelper.getLatest3dMigotoVersionNumber();
-                        if (new CustomDialog(this.FindResource((object)"UpdateMigotoDueTo3dFormat").ToString() + fixProfile.WrapperVersion + "\n" + (string)this.FindResource((object)"LatestVersion") + latest3dMigotoVersionNumber, DialogButtons.YesNo)
+                        if (new CustomDialog(this.FindResource("UpdateMigotoDueTo3dFormat").ToString() + fixProfile.WrapperVersion + "\n" + (string)this.FindResource("LatestVersion") + latest3dMigotoVersionNumber, DialogButtons.YesNo)
                         {
                             Width = 510.0,
                             Height = 290.0
@@ -593,13 +593,13 @@ namespace FixManager
                     }
                     if (this.visionHelper.isSideBySideSupported(fixProfile))
                     {
-                        object obj = (object)"Unknwon";
+                        object obj = "Unknwon";
                         
                         setTabHotkeys();
                         if (this.visionHelper.isSoftwareMouseCursorSupported(fixProfile) && this.button_IniReset.IsEnabled)
                         {
                             this.resetWrapperIni(false);
-                            obj = (object)this.checkBox_EnableSoftwareMouse.IsChecked.ToString();
+                            obj = this.checkBox_EnableSoftwareMouse.IsChecked.ToString();
                             setTabHotkeys();
                         }
                         if (activeDisplayProfile.Preferred3DFormatEnabled)
@@ -609,9 +609,9 @@ namespace FixManager
                         }
                         if (this.visionHelper.isSoftwareMouseCursorSupported(fixProfile))
                         {
-                            if (activeDisplayProfile.Preferred3DFormat > 1 && fixProfile.RequiresSoftwareMouseCursor == (byte)1)
+                            if (activeDisplayProfile.Preferred3DFormat > 1 && fixProfile.RequiresSoftwareMouseCursor == 1)
                                 this.checkBox_EnableSoftwareMouse.IsChecked = new bool?(true);
-                            else if (mode == PlayMode.VR && fixProfile.RequiresSoftwareMouseCursor == (byte)1)
+                            else if (mode == PlayMode.VR && fixProfile.RequiresSoftwareMouseCursor == 1)
                                 this.checkBox_EnableSoftwareMouse.IsChecked = new bool?(true);
                             else if (obj.ToString() == "True")
                                 this.checkBox_EnableSoftwareMouse.IsChecked = new bool?(true);

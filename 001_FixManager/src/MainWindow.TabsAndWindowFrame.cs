@@ -177,7 +177,7 @@ namespace FixManager
                 StackPanel_RTSS_Settings.IsEnabled = false;
                 button_StartRTSS.IsEnabled = false;
 
-                if (NvApi.GetGeforceDriverVersion() < (uint)44187)
+                if (NvApi.GetGeforceDriverVersion() < 44187)
                 {
                     Grid_MonitorFramerateLimit2d.IsEnabled = false;
                     Grid_MonitorFramerateLimit3d.IsEnabled = false;

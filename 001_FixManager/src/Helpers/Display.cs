@@ -58,7 +58,7 @@ namespace FixManager.Helpers
         {
             get {
                 try {
-                    return ((DisplayPossibleSetting)WindowsDisplayAPI.Display.GetDisplays().FirstOrDefault().CurrentSetting).Frequency;
+                    return WindowsDisplayAPI.Display.GetDisplays().FirstOrDefault().CurrentSetting.Frequency;
                 } catch (Exception) {
                     return -1;
                 }

@@ -10,7 +10,7 @@ namespace FixManager.ValueConverter
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
 			uint _memoryValue = (uint)value;
-			uint cyclestate = (uint)StereoHelper.RequestedStereo3dKeys["StereoFlywheelCycleState"].KeyValue;
+			uint cyclestate = StereoHelper.RequestedStereo3dKeys["StereoFlywheelCycleState"].KeyValue;
 
 			if (_memoryValue == 0x0003 && cyclestate == 0x0000)//Off
 			{
@@ -35,7 +35,7 @@ namespace FixManager.ValueConverter
 			try
 			{
 				uint _modeValue = (uint)(int)value;
-				uint cyclestate = (uint)StereoHelper.RequestedStereo3dKeys["StereoFlywheelCycleState"].KeyValue;
+				uint cyclestate = StereoHelper.RequestedStereo3dKeys["StereoFlywheelCycleState"].KeyValue;
 
 				if (_modeValue == 0x0000)//Off
 				{

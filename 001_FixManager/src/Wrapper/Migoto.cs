@@ -1280,7 +1280,7 @@ namespace FixManager.Wrapper
             grid1.Margin = new Thickness(0.0, 15.0, 15.0, 0.0);
 
             GroupBox groupBox = new GroupBox();
-            groupBox.Header = (object)("Preset: " + this.hotkeys[hotkeyIndex].presets[presetIndex].number);
+            groupBox.Header = "Preset: " + this.hotkeys[hotkeyIndex].presets[presetIndex].number;
             groupBox.Style = (Style)myWindow.FindResource("GroupBoxStyle1");
 
             Button button = new Button();
@@ -1325,14 +1325,14 @@ namespace FixManager.Wrapper
             textBoxSeparation.AddHandler(UIElement.KeyDownEvent, new KeyEventHandler(this.textBox_KeyDown));
 
             Binding binding1 = new Binding("Value");
-            binding1.Source = (object)slider;
-            textBoxSeparation.SetBinding(TextBox.TextProperty, (BindingBase)binding1);
+            binding1.Source = slider;
+            textBoxSeparation.SetBinding(TextBox.TextProperty, binding1);
             Binding binding2 = new Binding("IsChecked");
-            binding2.Source = (object)checkboxSeparation;
-            slider.SetBinding(UIElement.IsEnabledProperty, (BindingBase)binding2);
+            binding2.Source = checkboxSeparation;
+            slider.SetBinding(UIElement.IsEnabledProperty, binding2);
             Binding binding3 = new Binding("IsChecked");
-            binding3.Source = (object)checkboxSeparation;
-            textBoxSeparation.SetBinding(UIElement.IsEnabledProperty, (BindingBase)binding3);
+            binding3.Source = checkboxSeparation;
+            textBoxSeparation.SetBinding(UIElement.IsEnabledProperty, binding3);
 
 
             Grid grid3 = new Grid();
@@ -1354,8 +1354,8 @@ namespace FixManager.Wrapper
 
             this.hotkeys[hotkeyIndex].presets[presetIndex].textBoxConvergence = textBoxConvergence;
             Binding binding4 = new Binding("IsChecked");
-            binding4.Source = (object)checkboxConvergence;
-            textBoxConvergence.SetBinding(UIElement.IsEnabledProperty, (BindingBase)binding4);
+            binding4.Source = checkboxConvergence;
+            textBoxConvergence.SetBinding(UIElement.IsEnabledProperty, binding4);
 
        
             List<Grid> list = new List<Grid>();
@@ -1387,7 +1387,7 @@ namespace FixManager.Wrapper
 
             grid1.Children.Add(groupBox);
             grid1.Children.Add(button);
-            groupBox.Content = (object)stackPanel1;
+            groupBox.Content = stackPanel1;
             stackPanel1.Children.Add(grid2);
             grid2.Children.Add(checkboxSeparation);
             grid2.Children.Add(slider);
@@ -1450,11 +1450,11 @@ namespace FixManager.Wrapper
             this.hotkeys[hotkeyIndex].presets[presetIndex].textBoxShaderConsts.Add(textBox);
 
             Binding binding1 = new Binding("IsChecked");
-            binding1.Source = (object)checkbox;
-            comboBox.SetBinding(UIElement.IsEnabledProperty, (BindingBase)binding1);
+            binding1.Source = checkbox;
+            comboBox.SetBinding(UIElement.IsEnabledProperty, binding1);
             Binding binding2 = new Binding("IsChecked");
-            binding2.Source = (object)checkbox;
-            textBox.SetBinding(UIElement.IsEnabledProperty, (BindingBase)binding2);
+            binding2.Source = checkbox;
+            textBox.SetBinding(UIElement.IsEnabledProperty, binding2);
             checkbox.IsChecked = false;
 
             grid.Children.Add(checkbox);
@@ -1476,7 +1476,7 @@ namespace FixManager.Wrapper
             if (float.TryParse(this.hotkeys[hotkeyIndex].presets[presetIndex].separation, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out value))
             {
                 this.hotkeys[hotkeyIndex].presets[presetIndex].chkSeparation.IsChecked = true;
-                this.hotkeys[hotkeyIndex].presets[presetIndex].sliderSeparation.Value = (double)(int)value;
+                this.hotkeys[hotkeyIndex].presets[presetIndex].sliderSeparation.Value = (int)value;
             }
             else
             {
@@ -1495,7 +1495,7 @@ namespace FixManager.Wrapper
 
             for (int constIndex = 0; constIndex < this.hotkeys[hotkeyIndex].presets[presetIndex].constants.Count; ++constIndex)
             {
-                this.hotkeys[hotkeyIndex].presets[presetIndex].comboBoxShaderConsts[constIndex].SelectedValue = (object)this.hotkeys[hotkeyIndex].presets[presetIndex].constants[constIndex].keyName;
+                this.hotkeys[hotkeyIndex].presets[presetIndex].comboBoxShaderConsts[constIndex].SelectedValue = this.hotkeys[hotkeyIndex].presets[presetIndex].constants[constIndex].keyName;
                 value = -999f;
 
                 if (float.TryParse(this.hotkeys[hotkeyIndex].presets[presetIndex].constants[constIndex].keyValue, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out value))
