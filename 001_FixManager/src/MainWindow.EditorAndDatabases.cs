@@ -484,9 +484,9 @@ namespace FixManager
                 }
 
                 // Take first result id
-                var firstResultTitle = results.First().ID;
-                Game g2 = GamesDB.GetGame(firstResultTitle);
-                string imagePathFromDb = g2.Images.BoxartFront.Path;
+                var firstResultId = results.First().ID;
+                Game game = GamesDB.GetGame(firstResultId);
+                string imagePathFromDb = game.Images.BoxartFront.Path;
 
                 if (!String.IsNullOrEmpty(imagePathFromDb)) {
 

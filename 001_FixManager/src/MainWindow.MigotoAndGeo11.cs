@@ -49,11 +49,11 @@ namespace FixManager
                 return;
             try {
                 if (!fixProfile.FixInstalled && fixProfile.DownloadUrls.Count == 0) {
-                    FileArchitecture fileArchitecture2 = this.visionHelper.getFileArchitecture(fixProfile.GameLauncherPath);
-                    if (fileArchitecture2 == FileArchitecture.x32 || fileArchitecture2 == FileArchitecture.x64) {
-                        if (fixProfile.RenderApi != default(RenderApi)) {
-                            string correctWrapperName2 = this.visionHelper.getCorrectWrapperName(fixProfile.RenderApi, fileArchitecture2);
-                            this.visionHelper.installFix(fixProfile, correctWrapperName2);
+                    FileArchitecture fileArchitecture = this.visionHelper.getFileArchitecture(fixProfile.GameLauncherPath);
+                    if (fileArchitecture == FileArchitecture.x32 || fileArchitecture == FileArchitecture.x64) {
+                        if (fixProfile.RenderApi != RenderApi.Unknown) {
+                            string correctWrapperName = this.visionHelper.getCorrectWrapperName(fixProfile.RenderApi, fileArchitecture);
+                            this.visionHelper.installFix(fixProfile, correctWrapperName);
                             return;
                         }
                     }
@@ -72,16 +72,16 @@ namespace FixManager
         {
             if (!ProgramSettings.Stereo3dState.GlobalDriverHackEnabled)
                 return;
-            bool flag = true;
+            bool restoreDriver = true;
             if (playMode == PlayMode.Normal2D)
             {
                 if (Properties.Settings.Default.ShowDriverHackWarning)
-                    flag = new CustomDialog(this.TryFindResource("DriverRestore2d").ToString(), DialogButtons.YesNo)
+                    restoreDriver = new CustomDialog(this.TryFindResource("DriverRestore2d").ToString(), DialogButtons.YesNo)
                     {
                         Width = 600.0,
                         Height = 400.0
                     }.ShowDialog().Value;
-                if (!flag)
+                if (!restoreDriver)
                     return;
                 DriverUpdate.TryUndoGeforceDriverHackInWinDriverStore();
                 ProgramSettings.Stereo3dState.Refresh();
@@ -93,12 +93,12 @@ namespace FixManager
                 if (fixProfile.RenderApi != RenderApi.DirectX11)
                 {
                     if (Properties.Settings.Default.ShowDriverHackWarning)
-                        flag = new CustomDialog((string)this.TryFindResource("GlobalDriverHackNotRecommendedNoneDx11"), DialogButtons.YesNo)
+                        restoreDriver = new CustomDialog((string)this.TryFindResource("GlobalDriverHackNotRecommendedNoneDx11"), DialogButtons.YesNo)
                         {
                             Width = 600.0,
                             Height = 400.0
                         }.ShowDialog().Value;
-                    if (!flag)
+                    if (!restoreDriver)
                         return;
                     DriverUpdate.TryUndoGeforceDriverHackInWinDriverStore();
                     ProgramSettings.Stereo3dState.Refresh();
@@ -106,12 +106,12 @@ namespace FixManager
                 else if (fixProfile.WrapperType == WrapperType.Helixmod_DX11 && !Properties.Settings.Default.UseGlobalDriverHack && (ProgramSettings.Stereo3dState.GlobalDriverHackEnabled && fixProfile.Allow3dFixInstallation == 1) && fixProfile.Allow3dMigotoUpdate == 1)
                 {
                     if (Properties.Settings.Default.ShowDriverHackWarning)
-                        flag = new CustomDialog((string)this.TryFindResource("GlobalDriverHackNotRecommended"), DialogButtons.YesNo)
+                        restoreDriver = new CustomDialog((string)this.TryFindResource("GlobalDriverHackNotRecommended"), DialogButtons.YesNo)
                         {
                             Width = 600.0,
                             Height = 450.0
                         }.ShowDialog().Value;
-                    if (!flag)
+                    if (!restoreDriver)
                         return;
                     DriverUpdate.TryUndoGeforceDriverHackInWinDriverStore();
                     ProgramSettings.Stereo3dState.Refresh();
@@ -126,7 +126,7 @@ namespace FixManager
             {
                 if (driverVersion > 45206U)
                     return false;
-                bool flag = true;
+                bool applyDriverHack = true;
                 bool DriverHackNeeded = false;
                 if (fixProfile.WrapperType == WrapperType.Geo11)
                     DriverHackNeeded = true;
@@ -138,13 +138,13 @@ namespace FixManager
                     string text = (string)this.TryFindResource("DriverHackPlay3d");
                     if (Properties.Settings.Default.UseGlobalDriverHack || DriverHackNeeded)
                         text = (string)this.TryFindResource("DriverHack3d");
-                    flag = new CustomDialog(text, DialogButtons.YesNo)
+                    applyDriverHack = new CustomDialog(text, DialogButtons.YesNo)
                     {
                         Width = 600.0,
                         Height = 450.0
                     }.ShowDialog().Value;
                 }
-                if (flag) {
+                if (applyDriverHack) {
                     if (Properties.Settings.Default.UseGlobalDriverHack || DriverHackNeeded) {
                         if (!DriverUpdate.TryApplyGeforceDriverHackInWinDriverStore()) {
                             if (DriverHackNeeded) {
@@ -163,7 +163,7 @@ namespace FixManager
                     }
                     if (!Properties.Settings.Default.UseGlobalDriverHack && !DriverHackNeeded) {
                         if (!fixProfile.FixInstalled && fixProfile.DownloadUrls.Count > 0) {
-                            flag = new CustomDialog((string)this.TryFindResource("DriverHackErrorFixNotInstalled"), DialogButtons.OK)
+                            applyDriverHack = new CustomDialog((string)this.TryFindResource("DriverHackErrorFixNotInstalled"), DialogButtons.OK)
                             {
                                 Width = 600.0,
                                 Height = 450.0
@@ -171,14 +171,14 @@ namespace FixManager
                             return false;
                         }
                         if (!fixProfile.FixInstalled && fixProfile.DownloadUrls.Count == 0 || fixProfile.FixInstalled && fixProfile.RenderApi == RenderApi.Vulkan) {
-                            FileArchitecture fileArchitecture1 = this.visionHelper.getFileArchitecture(fixProfile.GameLauncherPath);
-                            if (fileArchitecture1 == FileArchitecture.x32 || fileArchitecture1 == FileArchitecture.x64) {
-                                if (fixProfile.RenderApi != default(RenderApi)) {
+                            FileArchitecture fileArchitecture = this.visionHelper.getFileArchitecture(fixProfile.GameLauncherPath);
+                            if (fileArchitecture == FileArchitecture.x32 || fileArchitecture == FileArchitecture.x64) {
+                                if (fixProfile.RenderApi != RenderApi.Unknown) {
                                     RenderApi wrapDx = fixProfile.RenderApi;
                                     if (fixProfile.RenderApi == RenderApi.Vulkan)
                                       wrapDx = RenderApi.DirectX11;
-                                    string correctWrapperName1 = this.visionHelper.getCorrectWrapperName(wrapDx, fileArchitecture1);
-                                    this.visionHelper.installFix(fixProfile, correctWrapperName1);
+                                    string correctWrapperName = this.visionHelper.getCorrectWrapperName(wrapDx, fileArchitecture);
+                                    this.visionHelper.installFix(fixProfile, correctWrapperName);
                                 }
                             }
                         }
@@ -416,14 +416,12 @@ namespace FixManager
                     {
                         if (fixProfile.EnableUpscalingNvidiaDx11 != 0)
                         {
-                            string str = fixProfile.EnableUpscalingNvidiaDx11 == 1 ? "0" : "1";
-                            iniData["Device"]["upscaling"] = str;
+                            iniData["Device"]["upscaling"] = fixProfile.EnableUpscalingNvidiaDx11 == 1 ? "0" : "1";
                         }
                     }
                     else if (fixProfile.CompatibleToNvidiaDx9 == 1 && fixProfile.EnableUpscalingNvidiaDx9 != 0)
                     {
-                        string str = fixProfile.EnableUpscalingNvidiaDx9 == 1 ? "0" : "1";
-                        iniData["Device"]["upscaling"] = str;
+                        iniData["Device"]["upscaling"] = fixProfile.EnableUpscalingNvidiaDx9 == 1 ? "0" : "1";
                     }
                     iniDataParser.WriteFile(path, iniData, null);
                 }
@@ -472,43 +470,43 @@ namespace FixManager
                 return;
             foreach (string wrapperPath in fixProfile.WrapperPaths)
             {
-                bool flag = false;
-                string path1 = System.IO.Path.Combine(wrapperPath, "d3dx_user.ini");
-                if (System.IO.File.Exists(path1))
+                bool userIniHasConvergence = false;
+                string userIniPath = System.IO.Path.Combine(wrapperPath, "d3dx_user.ini");
+                if (System.IO.File.Exists(userIniPath))
                 {
                     FileIniDataParser iniDataParser = new FileIniDataParser();
-                    IniParser.Model.IniData iniData = iniDataParser.ReadFile(path1);
+                    IniParser.Model.IniData iniData = iniDataParser.ReadFile(userIniPath);
                     if (iniData["Constants"]?["pre persist convergence"] != null)
                     {
-                        flag = true;
+                        userIniHasConvergence = true;
                         iniData["Constants"]["pre persist convergence"] = fixProfile.Geo11ConvergenceValue.ToString("0.##########", CultureInfo.InvariantCulture);
-                        iniDataParser.WriteFile(path1, iniData, null);
+                        iniDataParser.WriteFile(userIniPath, iniData, null);
                     }
                     if (iniData["Constants"]?["$convergence_preset"] != null)
                     {
-                        flag = true;
+                        userIniHasConvergence = true;
                         iniData["Constants"]["$convergence_preset"] = fixProfile.Geo11ConvergenceValue.ToString("0.##########", CultureInfo.InvariantCulture);
-                        iniDataParser.WriteFile(path1, iniData, null);
+                        iniDataParser.WriteFile(userIniPath, iniData, null);
                     }
                 }
-                if (!flag)
+                if (!userIniHasConvergence)
                 {
-                    string path2 = System.IO.Path.Combine(wrapperPath, "d3dxdm.ini");
-                    if (System.IO.File.Exists(path2))
+                    string dmIniPath = System.IO.Path.Combine(wrapperPath, "d3dxdm.ini");
+                    if (System.IO.File.Exists(dmIniPath))
                     {
                         FileIniDataParser iniDataParser = new FileIniDataParser();
-                        IniParser.Model.IniData iniData = iniDataParser.ReadFile(path2);
+                        IniParser.Model.IniData iniData = iniDataParser.ReadFile(dmIniPath);
                         iniData["Stereo"]["dm_convergence"] = fixProfile.Geo11ConvergenceValue.ToString("0.##########", CultureInfo.InvariantCulture);
-                        iniDataParser.WriteFile(path2, iniData, null);
+                        iniDataParser.WriteFile(dmIniPath, iniData, null);
                     }
-                    string path3 = System.IO.Path.Combine(wrapperPath, "d3dx.ini");
-                    if (System.IO.File.Exists(path3))
+                    string d3dxIniPath = System.IO.Path.Combine(wrapperPath, "d3dx.ini");
+                    if (System.IO.File.Exists(d3dxIniPath))
                     {
                         FileIniDataParser iniDataParser = new FileIniDataParser();
-                        IniParser.Model.IniData iniData = iniDataParser.ReadFile(path3);
+                        IniParser.Model.IniData iniData = iniDataParser.ReadFile(d3dxIniPath);
                         iniData.Sections.AddSection("Profile");
                         iniData["Profile"]["StereoConvergence"] = fixProfile.Geo11ConvergenceValue.ToString("0.##########", CultureInfo.InvariantCulture);
-                        iniDataParser.WriteFile(path3, iniData, null);
+                        iniDataParser.WriteFile(d3dxIniPath, iniData, null);
                     }
                 }
             }
@@ -520,28 +518,28 @@ namespace FixManager
                 return;
             foreach (string wrapperPath in fixProfile.WrapperPaths)
             {
-                bool flag = false;
-                string path1 = System.IO.Path.Combine(wrapperPath, "d3dx_user.ini");
-                if (File.Exists(path1))
+                bool userIniHasAutoConvergence = false;
+                string userIniPath = System.IO.Path.Combine(wrapperPath, "d3dx_user.ini");
+                if (File.Exists(userIniPath))
                 {
                     FileIniDataParser iniDataParser = new FileIniDataParser();
-                    IniParser.Model.IniData iniData = iniDataParser.ReadFile(path1);
+                    IniParser.Model.IniData iniData = iniDataParser.ReadFile(userIniPath);
                     if (iniData["Constants"]?["$\\shaderfixes\\auto_convergence.ini\\auto_convergence_enabled"] != null)
                     {
-                        flag = true;
+                        userIniHasAutoConvergence = true;
                         iniData["Constants"]["$\\shaderfixes\\auto_convergence.ini\\auto_convergence_enabled"] = enableAutoConvergence.ToString();
-                        iniDataParser.WriteFile(path1, iniData, null);
+                        iniDataParser.WriteFile(userIniPath, iniData, null);
                     }
                 }
-                if (!flag)
+                if (!userIniHasAutoConvergence)
                 {
-                    string path2 = System.IO.Path.Combine(wrapperPath, "d3dxdm.ini");
-                    if (File.Exists(path2))
+                    string dmIniPath = System.IO.Path.Combine(wrapperPath, "d3dxdm.ini");
+                    if (File.Exists(dmIniPath))
                     {
                         FileIniDataParser iniDataParser = new FileIniDataParser();
-                        IniParser.Model.IniData iniData = iniDataParser.ReadFile(path2);
+                        IniParser.Model.IniData iniData = iniDataParser.ReadFile(dmIniPath);
                         iniData["Stereo"]["dm_auto_convergence"] = enableAutoConvergence.ToString();
-                        iniDataParser.WriteFile(path2, iniData, null);
+                        iniDataParser.WriteFile(dmIniPath, iniData, null);
                     }
                 }
             }
@@ -550,7 +548,7 @@ namespace FixManager
         public void set3dFormatAndSwCursor(FixProfile fixProfile, PlayMode mode)
         {
             DisplayProfile activeDisplayProfile = DisplayProfiles.getDisplayProfiles(null)[Properties.Settings.Default.ActiveDisplayProfile];
-            bool flag = false;
+            bool updateMigoto = false;
             if (activeDisplayProfile.Preferred3DFormatEnabled || mode == PlayMode.VR)
             {
                 if ((fixProfile.WrapperType == WrapperType._3dmigoto_DX11) && (fixProfile.FixInstalled))
@@ -561,12 +559,12 @@ namespace FixManager
                     {
                         if (activeDisplayProfile.Preferred3DFormat < 2 && !this.visionHelper.isSideBySideSupported(fixProfile))
                         {
-                            flag = true;
+                            updateMigoto = true;
                         }
                         else if (activeDisplayProfile.Preferred3DFormat > 1 && !this.visionHelper.isSoftwareMouseCursorSupported(fixProfile))
-                            flag = true;
+                            updateMigoto = true;
                     }
-                    if (flag)
+                    if (updateMigoto)
                     {
                         string latest3dMigotoVersionNumber = VisionHelper.getLatest3dMigotoVersionNumber();
                         if (new CustomDialog(this.FindResource("UpdateMigotoDueTo3dFormat").ToString() + fixProfile.WrapperVersion + "\n" + (string)this.FindResource("LatestVersion") + latest3dMigotoVersionNumber, DialogButtons.YesNo)
@@ -593,30 +591,30 @@ namespace FixManager
                     }
                     if (this.visionHelper.isSideBySideSupported(fixProfile))
                     {
-                        object obj = "Unknwon";
+                        string softwareMouseEnabled = "Unknwon";
                         
                         setTabHotkeys();
                         if (this.visionHelper.isSoftwareMouseCursorSupported(fixProfile) && this.button_IniReset.IsEnabled)
                         {
                             this.resetWrapperIni(false);
-                            obj = this.checkBox_EnableSoftwareMouse.IsChecked.ToString();
+                            softwareMouseEnabled = this.checkBox_EnableSoftwareMouse.IsChecked.ToString();
                             setTabHotkeys();
                         }
                         if (activeDisplayProfile.Preferred3DFormatEnabled)
                         {
-                            this.checkBox_EnableAlternativeMode.IsChecked = new bool?(true);
+                            this.checkBox_EnableAlternativeMode.IsChecked = true;
                             this.comboBox_StereoMode.SelectedIndex = activeDisplayProfile.Preferred3DFormat;
                         }
                         if (this.visionHelper.isSoftwareMouseCursorSupported(fixProfile))
                         {
                             if (activeDisplayProfile.Preferred3DFormat > 1 && fixProfile.RequiresSoftwareMouseCursor == 1)
-                                this.checkBox_EnableSoftwareMouse.IsChecked = new bool?(true);
+                                this.checkBox_EnableSoftwareMouse.IsChecked = true;
                             else if (mode == PlayMode.VR && fixProfile.RequiresSoftwareMouseCursor == 1)
-                                this.checkBox_EnableSoftwareMouse.IsChecked = new bool?(true);
-                            else if (obj.ToString() == "True")
-                                this.checkBox_EnableSoftwareMouse.IsChecked = new bool?(true);
-                            else if (obj.ToString() == "False")
-                                this.checkBox_EnableSoftwareMouse.IsChecked = new bool?(false);
+                                this.checkBox_EnableSoftwareMouse.IsChecked = true;
+                            else if (softwareMouseEnabled == "True")
+                                this.checkBox_EnableSoftwareMouse.IsChecked = true;
+                            else if (softwareMouseEnabled == "False")
+                                this.checkBox_EnableSoftwareMouse.IsChecked = false;
                         }
                         this.migoto.saveChanges(fixProfile, false);
                     }

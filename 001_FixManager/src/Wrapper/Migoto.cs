@@ -898,10 +898,10 @@ namespace FixManager.Wrapper
                 string value2 = this.iniData["Profile"][key2];
                 if (!string.IsNullOrEmpty(value2))
                 {
-                    int hoegl = findHexNumberInCombobox(myWindow.comboBox_StereoFlagsDX10, value2);
-                    if (hoegl >= 0 && hoegl < myWindow.comboBox_StereoFlagsDX10.Items.Count)
+                    int comboBoxIndex = findHexNumberInCombobox(myWindow.comboBox_StereoFlagsDX10, value2);
+                    if (comboBoxIndex >= 0 && comboBoxIndex < myWindow.comboBox_StereoFlagsDX10.Items.Count)
                     {
-                        myWindow.comboBox_StereoFlagsDX10.SelectedIndex = hoegl;
+                        myWindow.comboBox_StereoFlagsDX10.SelectedIndex = comboBoxIndex;
                         myWindow.checkBox_StereoFlagsDX10.IsChecked = true;
                     }
                     else
@@ -1010,10 +1010,10 @@ namespace FixManager.Wrapper
                 string value8 = this.iniData["Profile"][key8];
                 if (!string.IsNullOrEmpty(value8))
                 {
-                    int hoegl = findHexNumberInCombobox(myWindow.comboBox_2DDHUDSettings, value8);
-                    if (hoegl >= 0 && hoegl < myWindow.comboBox_2DDHUDSettings.Items.Count)
+                    int comboBoxIndex = findHexNumberInCombobox(myWindow.comboBox_2DDHUDSettings, value8);
+                    if (comboBoxIndex >= 0 && comboBoxIndex < myWindow.comboBox_2DDHUDSettings.Items.Count)
                     {
-                        myWindow.comboBox_2DDHUDSettings.SelectedIndex = hoegl;
+                        myWindow.comboBox_2DDHUDSettings.SelectedIndex = comboBoxIndex;
                         myWindow.checkBox_2DDHUDSettings.IsChecked = true;
 
                     }
@@ -1276,8 +1276,8 @@ namespace FixManager.Wrapper
         }
         protected override void makePresetGui(int hotkeyIndex, int presetIndex)
         {
-            Grid grid1 = new Grid();
-            grid1.Margin = new Thickness(0.0, 15.0, 15.0, 0.0);
+            Grid presetGrid = new Grid();
+            presetGrid.Margin = new Thickness(0.0, 15.0, 15.0, 0.0);
 
             GroupBox groupBox = new GroupBox();
             groupBox.Header = "Preset: " + this.hotkeys[hotkeyIndex].presets[presetIndex].number;
@@ -1294,12 +1294,12 @@ namespace FixManager.Wrapper
             button.AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(this.removePreset_Click));
 
 
-            StackPanel stackPanel1 = new StackPanel();
-            this.hotkeys[hotkeyIndex].presets[presetIndex].stackPanel = stackPanel1;
+            StackPanel stackPanel = new StackPanel();
+            this.hotkeys[hotkeyIndex].presets[presetIndex].stackPanel = stackPanel;
 
 
-            Grid grid2 = new Grid();
-            grid2.Style = (Style)myWindow.FindResource("GridFixConfig");
+            Grid separationGrid = new Grid();
+            separationGrid.Style = (Style)myWindow.FindResource("GridFixConfig");
 
             CheckBox checkboxSeparation = new CheckBox();
             checkboxSeparation.Style = (Style)myWindow.FindResource("CheckBoxStyle1");
@@ -1324,19 +1324,19 @@ namespace FixManager.Wrapper
 
             textBoxSeparation.AddHandler(UIElement.KeyDownEvent, new KeyEventHandler(this.textBox_KeyDown));
 
-            Binding binding1 = new Binding("Value");
-            binding1.Source = slider;
-            textBoxSeparation.SetBinding(TextBox.TextProperty, binding1);
-            Binding binding2 = new Binding("IsChecked");
-            binding2.Source = checkboxSeparation;
-            slider.SetBinding(UIElement.IsEnabledProperty, binding2);
-            Binding binding3 = new Binding("IsChecked");
-            binding3.Source = checkboxSeparation;
-            textBoxSeparation.SetBinding(UIElement.IsEnabledProperty, binding3);
+            Binding separationTextBinding = new Binding("Value");
+            separationTextBinding.Source = slider;
+            textBoxSeparation.SetBinding(TextBox.TextProperty, separationTextBinding);
+            Binding sliderEnabledBinding = new Binding("IsChecked");
+            sliderEnabledBinding.Source = checkboxSeparation;
+            slider.SetBinding(UIElement.IsEnabledProperty, sliderEnabledBinding);
+            Binding separationTextBoxEnabledBinding = new Binding("IsChecked");
+            separationTextBoxEnabledBinding.Source = checkboxSeparation;
+            textBoxSeparation.SetBinding(UIElement.IsEnabledProperty, separationTextBoxEnabledBinding);
 
 
-            Grid grid3 = new Grid();
-            grid3.Style = (Style)myWindow.FindResource("GridFixConfig");
+            Grid convergenceGrid = new Grid();
+            convergenceGrid.Style = (Style)myWindow.FindResource("GridFixConfig");
 
             CheckBox checkboxConvergence = new CheckBox();
             checkboxConvergence.Style = (Style)myWindow.FindResource("CheckBoxStyle1");
@@ -1353,9 +1353,9 @@ namespace FixManager.Wrapper
             textBoxConvergence.SetResourceReference(FrameworkElement.ToolTipProperty, "tbConvergenceToolTip");
 
             this.hotkeys[hotkeyIndex].presets[presetIndex].textBoxConvergence = textBoxConvergence;
-            Binding binding4 = new Binding("IsChecked");
-            binding4.Source = checkboxConvergence;
-            textBoxConvergence.SetBinding(UIElement.IsEnabledProperty, binding4);
+            Binding convergenceEnabledBinding = new Binding("IsChecked");
+            convergenceEnabledBinding.Source = checkboxConvergence;
+            textBoxConvergence.SetBinding(UIElement.IsEnabledProperty, convergenceEnabledBinding);
 
        
             List<Grid> list = new List<Grid>();
@@ -1363,17 +1363,17 @@ namespace FixManager.Wrapper
             this.hotkeys[hotkeyIndex].presets[presetIndex].chkShaderConsts.Clear();
             this.hotkeys[hotkeyIndex].presets[presetIndex].comboBoxShaderConsts.Clear();
             this.hotkeys[hotkeyIndex].presets[presetIndex].textBoxShaderConsts.Clear();
-            int num1 = this.hotkeys[hotkeyIndex].presets[presetIndex].constants.Count;
+            int lastConstIndex = this.hotkeys[hotkeyIndex].presets[presetIndex].constants.Count;
 
             if (this.hotkeys[hotkeyIndex].presets[presetIndex].constants.Count > 0)
             {
-                --num1;
+                --lastConstIndex;
             }
 
             int index = 0;
             do
             {
-                if (index == num1)
+                if (index == lastConstIndex)
                 {                  
                     list.Add(makeGuiShaderConst(hotkeyIndex, presetIndex, true));
                 }
@@ -1385,21 +1385,21 @@ namespace FixManager.Wrapper
             }
             while (index < this.hotkeys[hotkeyIndex].presets[presetIndex].constants.Count);
 
-            grid1.Children.Add(groupBox);
-            grid1.Children.Add(button);
-            groupBox.Content = stackPanel1;
-            stackPanel1.Children.Add(grid2);
-            grid2.Children.Add(checkboxSeparation);
-            grid2.Children.Add(slider);
-            grid2.Children.Add(textBoxSeparation);
-            stackPanel1.Children.Add(grid3);
-            grid3.Children.Add(checkboxConvergence);
-            grid3.Children.Add(textBoxConvergence);
+            presetGrid.Children.Add(groupBox);
+            presetGrid.Children.Add(button);
+            groupBox.Content = stackPanel;
+            stackPanel.Children.Add(separationGrid);
+            separationGrid.Children.Add(checkboxSeparation);
+            separationGrid.Children.Add(slider);
+            separationGrid.Children.Add(textBoxSeparation);
+            stackPanel.Children.Add(convergenceGrid);
+            convergenceGrid.Children.Add(checkboxConvergence);
+            convergenceGrid.Children.Add(textBoxConvergence);
             foreach (Grid element in list)
             {
-                stackPanel1.Children.Add(element);
+                stackPanel.Children.Add(element);
             }
-            myWindow.WrapPanel_Presets.Children.Add(grid1);
+            myWindow.WrapPanel_Presets.Children.Add(presetGrid);
         }
 
 
@@ -1449,12 +1449,12 @@ namespace FixManager.Wrapper
             textBox.AddHandler(UIElement.KeyDownEvent, new KeyEventHandler(this.textBox_KeyDown));
             this.hotkeys[hotkeyIndex].presets[presetIndex].textBoxShaderConsts.Add(textBox);
 
-            Binding binding1 = new Binding("IsChecked");
-            binding1.Source = checkbox;
-            comboBox.SetBinding(UIElement.IsEnabledProperty, binding1);
-            Binding binding2 = new Binding("IsChecked");
-            binding2.Source = checkbox;
-            textBox.SetBinding(UIElement.IsEnabledProperty, binding2);
+            Binding comboBoxEnabledBinding = new Binding("IsChecked");
+            comboBoxEnabledBinding.Source = checkbox;
+            comboBox.SetBinding(UIElement.IsEnabledProperty, comboBoxEnabledBinding);
+            Binding textBoxEnabledBinding = new Binding("IsChecked");
+            textBoxEnabledBinding.Source = checkbox;
+            textBox.SetBinding(UIElement.IsEnabledProperty, textBoxEnabledBinding);
             checkbox.IsChecked = false;
 
             grid.Children.Add(checkbox);
@@ -2278,9 +2278,9 @@ namespace FixManager.Wrapper
             {
                 if (Regex.Match(hotkey.name, @"^Key[0-9]+$", RegexOptions.IgnoreCase).Success)
                 {
-                    Match match1 = Regex.Match(hotkey.name, @"[0-9]+", RegexOptions.IgnoreCase);
+                    Match match = Regex.Match(hotkey.name, @"[0-9]+", RegexOptions.IgnoreCase);
                     int result;
-                    if (Int32.TryParse(match1.Value, out result) && result > newHotkeyIndex)
+                    if (Int32.TryParse(match.Value, out result) && result > newHotkeyIndex)
                     {
                         newHotkeyIndex = result;
                     }
@@ -2356,12 +2356,12 @@ namespace FixManager.Wrapper
                 myWindow.comboBox_Hotkeys.RemoveHandler(Selector.SelectionChangedEvent, new SelectionChangedEventHandler(myWindow.comboBox_Hotkeys_SelectionChanged));
                 this.hotkeys.RemoveAt(hotkeyIndex);
                 myWindow.comboBox_Hotkeys.Items.RemoveAt(hotkeyIndex);
-                int num = this.hotkeys.Count - 1;
-                myWindow.comboBox_Hotkeys.SelectedIndex = num;
+                int lastHotkeyIndex = this.hotkeys.Count - 1;
+                myWindow.comboBox_Hotkeys.SelectedIndex = lastHotkeyIndex;
                 myWindow.comboBox_Hotkeys.AddHandler(Selector.SelectionChangedEvent, new SelectionChangedEventHandler(myWindow.comboBox_Hotkeys_SelectionChanged));
-                if (num >= 0)
+                if (lastHotkeyIndex >= 0)
                 {
-                    createAndSetHotkeyGui(num);
+                    createAndSetHotkeyGui(lastHotkeyIndex);
                 }
             }
             if (this.hotkeys.Count == 0)
