@@ -374,7 +374,7 @@ namespace FixManager
 
         public static bool AutoDetectProfile(PlayMode mode)
         {
-            if (mode == PlayMode.Stereo3D && Properties.Settings.Default.ActiveDisplayProfile == 3 || mode == PlayMode.VR)
+            if (mode == PlayMode.Stereo3D && Properties.Settings.Default.ActiveDisplayProfile == (int)DisplayProfileType.VR || mode == PlayMode.VR)
             {
                 return true;
             }

@@ -46,7 +46,7 @@ namespace FixManager
             {
                 List<string> displayProfiles = new List<string> { "Monitor", "Projector", "TV" };
                 fillComboBoxLanguageDependent(comboBox_DisplayProfiles, displayProfiles);
-                if (Settings.Default.ActiveDisplayProfile == 3)
+                if (Settings.Default.ActiveDisplayProfile == (int)DisplayProfileType.VR)
                 {
                     Settings.Default.ActiveDisplayProfile = 0;
                 }

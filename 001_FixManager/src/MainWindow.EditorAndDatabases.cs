@@ -399,13 +399,13 @@ namespace FixManager
         private void button_UpdateSteamDb_Click(object sender, RoutedEventArgs e)
         {
             if (System.Environment.UserName == "Jordan Example" || System.Environment.UserName == "Casey Sample") {
-                Thread NewThread = new Thread(new ThreadStart(this.NewThread));
-                NewThread.Start();
+                Thread updateThread = new Thread(new ThreadStart(this.updateSteamDb));
+                updateThread.Start();
             }
 
         }
 
-        public void NewThread()
+        public void updateSteamDb()
         {
             SteamHelper steamHelper = new SteamHelper(this.visionHelper);
             steamHelper.LoginSteam("updateSteamDb");

@@ -120,7 +120,7 @@ namespace FixManager
          }
       }
 
-      private async void MonitorWhileRunning()
+      private async void InitializeAtStart()
       {
          try
          {
@@ -325,7 +325,7 @@ namespace FixManager
                         }
                      }
 
-                     if (Settings.Default.ActiveDisplayProfile == 3)
+                     if (Settings.Default.ActiveDisplayProfile == (int)DisplayProfileType.VR)
                         ResetVsyncOptionToApplicationControlled();
 
                      if (Settings.Default.Disable3dModeOnGameClosing)

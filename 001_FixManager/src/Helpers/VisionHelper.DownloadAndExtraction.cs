@@ -293,7 +293,7 @@ namespace FixManager.Helpers
             {
                 return false;
             }
-            if (fixProfile.WrapperPaths.Count > 0 && fixProfile.WrapperType != 0)
+            if (fixProfile.WrapperPaths.Count > 0 && fixProfile.WrapperType != WrapperType.None)
             {
                 return true;
             }

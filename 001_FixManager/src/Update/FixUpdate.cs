@@ -515,7 +515,7 @@ namespace FixManager.Update
                 {
                     updateFixData.GameLauncherArguments = userFixData.GameLauncherArguments;
                 }
-                if (updateFixData.FixState == 0)
+                if (updateFixData.FixState == FixState.Unknown)
                 {
                     updateFixData.FixState = userFixData.FixState;
                     updateFixData.FixStateInfo = userFixData.FixStateInfo;

@@ -48,9 +48,9 @@ namespace FixManager.Wrapper.Cmu
 
 						if (_State.Gamepad.Buttons.ToString() != "None")
 						{
-							var foo = KeyConverter.ConvertToXboxKey(_State.Gamepad.Buttons.ToString()).GetFriendlyName();
+							var xboxKeyName = KeyConverter.ConvertToXboxKey(_State.Gamepad.Buttons.ToString()).GetFriendlyName();
 
-							window.textBox_CmuKey.Text = foo;
+							window.textBox_CmuKey.Text = xboxKeyName;
 						}
 					}
 				}
