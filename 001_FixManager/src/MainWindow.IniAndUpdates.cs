@@ -38,9 +38,9 @@ namespace FixManager
                         helix.readIniFile(currentFixProfile.DefaultIniPath);
                         label_TryToRead.Content = "1. Versuch erfolgreich";
                     }
-                    catch (Exception exception2)
+                    catch (Exception exception)
                     {
-                        VisionHelper.LogError(exception2);
+                        VisionHelper.LogError(exception);
                         Console.WriteLine("Versuch fehlgeschlagen totaler fehlschlag die ini datei einzulesen");
                         label_TryToRead.Content = "Versuch fehlgeschlagen";
                         Grid_Hotkey.Visibility = Visibility.Collapsed;
@@ -70,9 +70,9 @@ namespace FixManager
                         helixOld.readIniFile(currentFixProfile.DefaultIniPath);
                         label_TryToRead.Content = "1. Versuch erfolgreich";
                     }
-                    catch (Exception exception2)
+                    catch (Exception exception)
                     {
-                        VisionHelper.LogError(exception2);
+                        VisionHelper.LogError(exception);
                         Console.WriteLine("Versuch fehlgeschlagen");
                         label_TryToRead.Content = "Versuch fehlgeschlagen";
                         Grid_Hotkey.Visibility = Visibility.Collapsed;
@@ -101,9 +101,9 @@ namespace FixManager
                     {
                         migoto.readIniFile(currentFixProfile.DefaultIniPath);
                     }
-                    catch (Exception exception2)
+                    catch (Exception exception)
                     {
-                        VisionHelper.LogError(exception2);
+                        VisionHelper.LogError(exception);
                         Console.WriteLine("2. Versuch fehlgeschlagen totaler fehlschlag die ini datei einzulesen");
                         label_TryToRead.Content = "Alle Versuche fehlgeschlagen trotz ini-Split --> Abbruch";
                         Grid_Hotkey.Visibility = Visibility.Collapsed;
@@ -155,9 +155,9 @@ namespace FixManager
                         openGlWrapper.readIniFile(currentFixProfile.DefaultIniPath);
                         label_TryToRead.Content = "1. Versuch erfolgreich";
                     }
-                    catch (Exception exception2)
+                    catch (Exception exception)
                     {
-                        VisionHelper.LogError(exception2);
+                        VisionHelper.LogError(exception);
                         Console.WriteLine("Versuch fehlgeschlagen");
                         label_TryToRead.Content = "Versuch fehlgeschlagen";
                         Grid_Hotkey.Visibility = Visibility.Collapsed;
