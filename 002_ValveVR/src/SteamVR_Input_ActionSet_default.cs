@@ -287,28 +287,28 @@ namespace Valve.VR
             
             private static void PreInitActions()
             {
-                p_default_Pose = ((SteamVR_Action_Pose)(SteamVR_Action.Create<SteamVR_Action_Pose>("/actions/default/in/Pose")));
-                p_default_SkeletonLeftHand = ((SteamVR_Action_Skeleton)(SteamVR_Action.Create<SteamVR_Action_Skeleton>("/actions/default/in/SkeletonLeftHand")));
-                p_default_SkeletonRightHand = ((SteamVR_Action_Skeleton)(SteamVR_Action.Create<SteamVR_Action_Skeleton>("/actions/default/in/SkeletonRightHand")));
-                p_default_HeadsetOnHead = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/HeadsetOnHead")));
-                p_default_ToggleHintAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ToggleHintAction")));
-                p_default_ScreenFartherAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ScreenFartherAction")));
-                p_default_ScreenNearerAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ScreenNearerAction")));
-                p_default_ScreenBiggerAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ScreenBiggerAction")));
-                p_default_ScreenSmallerAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ScreenSmallerAction")));
-                p_default_ScreenHigherAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ScreenHigherAction")));
-                p_default_ScreenLowerAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ScreenLowerAction")));
-                p_default_RecenterAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/RecenterAction")));
-                p_default_HideFloorAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/HideFloorAction")));
-                p_default_GrabPinch = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/GrabPinch")));
-                p_default_GrabGrip = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/GrabGrip")));
-                p_default_ToggleSharpeningAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ToggleSharpeningAction")));
-                p_default_ResetAllAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ResetAllAction")));
-                p_default_CurveScreenAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/CurveScreenAction")));
-                p_default_FlattenScreenAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/FlattenScreenAction")));
-                p_default_PauseAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/PauseAction")));
-                p_default_SkipAction = ((SteamVR_Action_Boolean)(SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/SkipAction")));
-                p_default_Haptic = ((SteamVR_Action_Vibration)(SteamVR_Action.Create<SteamVR_Action_Vibration>("/actions/default/out/Haptic")));
+                p_default_Pose = SteamVR_Action.Create<SteamVR_Action_Pose>("/actions/default/in/Pose");
+                p_default_SkeletonLeftHand = SteamVR_Action.Create<SteamVR_Action_Skeleton>("/actions/default/in/SkeletonLeftHand");
+                p_default_SkeletonRightHand = SteamVR_Action.Create<SteamVR_Action_Skeleton>("/actions/default/in/SkeletonRightHand");
+                p_default_HeadsetOnHead = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/HeadsetOnHead");
+                p_default_ToggleHintAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ToggleHintAction");
+                p_default_ScreenFartherAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ScreenFartherAction");
+                p_default_ScreenNearerAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ScreenNearerAction");
+                p_default_ScreenBiggerAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ScreenBiggerAction");
+                p_default_ScreenSmallerAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ScreenSmallerAction");
+                p_default_ScreenHigherAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ScreenHigherAction");
+                p_default_ScreenLowerAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ScreenLowerAction");
+                p_default_RecenterAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/RecenterAction");
+                p_default_HideFloorAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/HideFloorAction");
+                p_default_GrabPinch = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/GrabPinch");
+                p_default_GrabGrip = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/GrabGrip");
+                p_default_ToggleSharpeningAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ToggleSharpeningAction");
+                p_default_ResetAllAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/ResetAllAction");
+                p_default_CurveScreenAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/CurveScreenAction");
+                p_default_FlattenScreenAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/FlattenScreenAction");
+                p_default_PauseAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/PauseAction");
+                p_default_SkipAction = SteamVR_Action.Create<SteamVR_Action_Boolean>("/actions/default/in/SkipAction");
+                p_default_Haptic = SteamVR_Action.Create<SteamVR_Action_Vibration>("/actions/default/out/Haptic");
             }
 
             private static SteamVR_Input_ActionSet_default p__default;
@@ -321,7 +321,7 @@ namespace Valve.VR
             
             private static void StartPreInitActionSets()
             {
-                p__default = ((SteamVR_Input_ActionSet_default)(SteamVR_ActionSet.Create<SteamVR_Input_ActionSet_default>("/actions/default")));
+                p__default = SteamVR_ActionSet.Create<SteamVR_Input_ActionSet_default>("/actions/default");
                 SteamVR_Input.actionSets = new SteamVR_ActionSet[] {
                         _default,
                 };
